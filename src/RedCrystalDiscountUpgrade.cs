@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GarvaNo
+{
+    public class RedCrystalDiscountUpgrade : TowerDiscountUpgrade
+    {
+
+        /// <summary>
+        /// Takes the shared discount rules from the base class.
+        /// </summary>
+        public override int TowerTypeId { get { return BalanceParams.RED_CRYSTAL_TOWER_TYPE.Id; } }
+
+    }
+}

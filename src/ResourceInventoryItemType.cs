@@ -1,0 +1,12 @@
+namespace GarvaNo
+{
+    using System;
+
+    /// <summary>Describes an Inventory Item Type (like Green Crystal)</summary>
+    public class ResourceInventoryItemType : InventoryItemType
+    {
+        public ResourceInventoryItemType()
+        {
+        }
+    } // ResourceInventoryItemType
+}
