@@ -590,13 +590,13 @@ namespace GarvaNo
         {
             var nextRealmDefCha = RealmDefCha.GetRandomRealmDefChaForCurrentPlayer();
             // reset existing tower places and remove towers
-            Cache.GameRealmEngine.ResetGameRealm(resetRealmTemplate: true);
+            Cache.GameRealmEngine.ResetGameRealm(resetEnvironment: true);
             nextRealmDefCha.ResetProgress();
             this.CurrentRealmDefCha = nextRealmDefCha;
             // The template is loaded only after progress is reset and the challenge is set as
             // current.
-            nextRealmDefCha.Realm.LoadRealmTemplate(nextRealmDefCha.Realm.Building, forChallenge: true);
-            MainCamera cam = Cache.MainCamera;
+            nextRealmDefCha.Realm.LoadRealmTemplate(nextRealmDefCha.Realm.Building, computeBestAreaCoverage: true);
+            Camera cam = Cache.MainCamera;
             // The camera is placed at the first point of the realm's camera path, so CameraPath
             // must not be empty.
             cam.transform.position = new Vector3(nextRealmDefCha.Realm.CameraPath[0].x, nextRealmDefCha.Realm.CameraPath[0].y, nextRealmDefCha.Realm.CameraPath[0].z);

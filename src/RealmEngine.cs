@@ -269,7 +269,7 @@ namespace GarvaNo
 
         //----------------------------------------------------------------------------------------------
         // utility functions
-        public List<Monster> GetMonstersInRangeV2(Vector3 groundPos, float range, MonsterPredicate monsterFilter)
+        public List<Monster> GetMonstersInRangeV2(Vector3 groundPos, float range, MonsterPredicate monsterFilter = null)
         {
             List<Monster> monstersInRange = new List<Monster>();
 

@@ -146,7 +146,7 @@ namespace GarvaNo
             var realm = GetTestRealm();
             var realmRow = RealmRow.GetRealmRowFromRealm(realm, Player.Current.UniqueID);
 
-            AWSDA.SaveRealm(realmRow);
+            AWSDA.SaveRealm(realmRow, null, () => { });
         }
 
         static void TestLoadFromAWS()

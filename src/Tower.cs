@@ -63,7 +63,7 @@ namespace GarvaNo
             for (int i = 0; i < GameObjectsDragDrop.PositionsAroundCenter.Length; i++)
             {
                 Vector3 position = new Vector3(towerBaseGo.transform.position.x + GameObjectsDragDrop.PositionsAroundCenter[i].x, 0f, towerBaseGo.transform.position.z + GameObjectsDragDrop.PositionsAroundCenter[i].y);
-                if (GameObjectsDragDrop.CheckTowerPosition(position))
+                if (GameObjectsDragDrop.CheckTowerPosition(position, towerBaseGo))
                 {
                     towerBaseGo.transform.position = position;
                     break;

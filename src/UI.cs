@@ -2359,11 +2359,12 @@ namespace GarvaNo
 
             if (Instance.FlowState == FlowStateEnum.InRealmAttMode || Instance.FlowState == FlowStateEnum.InRealmDefMode)
             {
-                // The camera is reset from the attack challenge's realm in both modes.
+                // The camera is reset from the current challenge's realm.
+                Realm realm = Instance.FlowState == FlowStateEnum.InRealmDefMode ? Player.Current.CurrentRealmDefCha.Realm : Player.Current.CurrentRealmAttCha.Realm;
                 Cache.MainCamera.transform.position = new Vector3(
-                    Player.Current.CurrentRealmAttCha.Realm.CameraPath[0].x,
-                    Player.Current.CurrentRealmAttCha.Realm.CameraPath[0].y,
-                    Player.Current.CurrentRealmAttCha.Realm.CameraPath[0].z);
+                    realm.CameraPath[0].x,
+                    realm.CameraPath[0].y,
+                    realm.CameraPath[0].z);
             }
 
             Cache.PauseMenu.SetActive(false);
@@ -2828,7 +2829,7 @@ namespace GarvaNo
                 bool showAttackQueueClock = false;
                 if (Cache.GameRealmEngine.State != RealmEngineStateEnum.Completed
                     && Cache.GameRealmEngine.State != RealmEngineStateEnum.Stopped
-                    && Cache.GameRealmEngine.State != RealmEngineStateEnum.NotStarted)
+                    && Cache.GameRealmEngine.State != RealmEngineStateEnum.Unintialised)
                 {
                     RealmAttCha playerAttCha = Player.Current.CurrentRealmAttCha;
 
