@@ -15,13 +15,14 @@ namespace GarvaNo
 
         public void Awake()
         {
-            // Reloads pending saves from the previous session, so a save interrupted by quitting
-            // is retried on the next start.
-            ensureSaveItems = LoadEnsureSaveItems();
+            // Pending saves from the previous session are reloaded in Update once the player, and
+            // so the device id that is their encryption key, is loaded.
+            ensureSaveItems = null;
         }
 
         public void Update()
         {
+            if (ensureSaveItems == null && Player.Current != null) ensureSaveItems = LoadEnsureSaveItems();
             // Limit every 20 frames
             if ((Time.frameCount % 20 == 0) && (ensureSaveItems != null) && (ensureSaveItems.Count > 0))
             {
