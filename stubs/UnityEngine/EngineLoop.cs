@@ -148,13 +148,13 @@ namespace UnityEngine
                     DestroyNow(child.gameObject);
                 }
                 go.transform.Attach(null);
+                objects.Remove(go);
                 foreach (Component c in go.components)
                 {
-                    c.destroyed = true;
                     behaviours.Remove(c as MonoBehaviour);
+                    c.destroyed = true;
                 }
                 go.destroyed = true;
-                objects.Remove(go);
                 StopInactiveCoroutines();
                 return;
             }
@@ -186,14 +186,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
-
-        private static float scale = 1;
-
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value; }
-        }
+        public static float timeScale { get; set; } = 1;
     }
 
     public class YieldInstruction

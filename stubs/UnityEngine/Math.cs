@@ -333,6 +333,7 @@ namespace UnityEngine
         }
     }
 
+    [Serializable]
     public class RectOffset
     {
         public int left { get; set; }

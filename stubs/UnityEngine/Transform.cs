@@ -7,48 +7,31 @@ namespace UnityEngine
     {
         internal Transform parent_;
         internal readonly List<Transform> children = new List<Transform>();
-        private Vector3 localPosition_;
-        private Quaternion localRotation_ = Quaternion.identity;
-        private Vector3 localScale_ = Vector3.one;
 
         internal Transform()
         {
         }
 
-        public Vector3 localPosition
-        {
-            get { return localPosition_; }
-            set { localPosition_ = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRotation_; }
-            set { localRotation_ = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return localScale_; }
-            set { localScale_ = value; }
-        }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get { return parent_ == null ? localPosition_ : parent_.TransformPoint(localPosition_); }
-            set { localPosition_ = parent_ == null ? value : parent_.InverseTransformPoint(value); }
+            get { return parent_ == null ? localPosition : parent_.TransformPoint(localPosition); }
+            set { localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parent_ == null ? localRotation_ : parent_.rotation * localRotation_; }
-            set { localRotation_ = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
+            get { return parent_ == null ? localRotation : parent_.rotation * localRotation; }
+            set { localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
         }
 
         /// <summary>The scales of this and its parents multiplied per axis (rotations ignored, as Unity approximates).</summary>
         public Vector3 lossyScale
         {
-            get { return parent_ == null ? localScale_ : Vector3.Scale(parent_.lossyScale, localScale_); }
+            get { return parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale); }
         }
 
         /// <summary>Setting it keeps the world position, rotation and scale, as SetParent does.</summary>
@@ -70,21 +53,21 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 local = localPosition_ + localRotation_ * Vector3.Scale(localScale_, p);
+            Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parent_ == null ? local : parent_.TransformPoint(local);
         }
 
         internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parent_ == null ? p : parent_.InverseTransformPoint(p);
-            Vector3 q = Quaternion.Inverse(localRotation_) * (inParent - localPosition_);
-            return new Vector3(q.x / localScale_.x, q.y / localScale_.y, q.z / localScale_.z);
+            Vector3 q = Quaternion.Inverse(localRotation) * (inParent - localPosition);
+            return new Vector3(q.x / localScale.x, q.y / localScale.y, q.z / localScale.z);
         }
 
         /// <summary>Rotates by the Euler angles (degrees) about the object's own axes.</summary>
         public void Rotate(Vector3 eulers)
         {
-            localRotation_ = localRotation_ * Quaternion.Euler(eulers);
+            localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
         public void SetAsFirstSibling()
@@ -111,7 +94,7 @@ namespace UnityEngine
                 Vector3 ps = p.lossyScale;
                 scale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
             }
-            localScale_ = scale;
+            localScale = scale;
             gameObject.HierarchyActiveChanged(wasActive);
         }
 
@@ -141,18 +124,14 @@ namespace UnityEngine
     /// </summary>
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Vector2 sizeDelta { get; set; }
-
         internal RectTransform()
         {
-            anchorMin = new Vector2(0.5f, 0.5f);
-            anchorMax = new Vector2(0.5f, 0.5f);
-            pivot = new Vector2(0.5f, 0.5f);
-            sizeDelta = new Vector2(100, 100);
         }
+
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 
         public Vector2 anchoredPosition
         {

@@ -12,12 +12,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; }
-
-        public Canvas()
-        {
-            scaleFactor = 1;
-        }
+        public float scaleFactor { get; set; } = 1;
     }
 }
 
@@ -61,12 +56,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public int pixelDragThreshold { get; set; }
-
-        public EventSystem()
-        {
-            pixelDragThreshold = 10;
-        }
+        public int pixelDragThreshold { get; set; } = 10;
 
         /// <summary>The first enabled EventSystem on an active object, or null.</summary>
         public static EventSystem current
@@ -104,14 +94,8 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
-        public Color color { get; set; }
-        public bool raycastTarget { get; set; }
-
-        public Graphic()
-        {
-            color = Color.white;
-            raycastTarget = true;
-        }
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform
         {
@@ -139,42 +123,24 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get; set; }
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public float fillAmount { get; set; }
-        public bool fillClockwise { get; set; }
+        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
+        public float fillAmount { get; set; } = 1;
+        public bool fillClockwise { get; set; } = true;
         public int fillOrigin { get; set; }
-
-        public Image()
-        {
-            fillMethod = FillMethod.Radial360;
-            fillAmount = 1;
-            fillClockwise = true;
-        }
     }
 
     public class Text : MaskableGraphic
     {
         public string text { get; set; }
         public Font font { get; set; }
-        public int fontSize { get; set; }
+        public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; }
-
-        public Text()
-        {
-            fontSize = 14;
-            supportRichText = true;
-        }
+        public bool supportRichText { get; set; } = true;
     }
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; }
-
-        public Selectable()
-        {
-            interactable = true;
-        }
+        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -183,24 +149,13 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent clicked = new ButtonClickedEvent();
-
         /// <summary>Keeps the listeners; Invoke() calls them, as a click would.</summary>
-        public ButtonClickedEvent onClick
-        {
-            get { return clicked; }
-            set { clicked = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public RectOffset padding { get; set; }
-
-        protected LayoutGroup()
-        {
-            padding = new RectOffset();
-        }
+        public RectOffset padding { get; set; } = new RectOffset();
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -214,29 +169,16 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public Vector2 cellSize { get; set; }
+        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
-
-        public GridLayoutGroup()
-        {
-            cellSize = new Vector2(100, 100);
-        }
     }
 
     public class LayoutElement : UIBehaviour
     {
-        public float minWidth { get; set; }
-        public float minHeight { get; set; }
-        public float preferredWidth { get; set; }
-        public float preferredHeight { get; set; }
-
-        public LayoutElement()
-        {
-            minWidth = -1;
-            minHeight = -1;
-            preferredWidth = -1;
-            preferredHeight = -1;
-        }
+        public float minWidth { get; set; } = -1;
+        public float minHeight { get; set; } = -1;
+        public float preferredWidth { get; set; } = -1;
+        public float preferredHeight { get; set; } = -1;
     }
 
     public class Outline : UIBehaviour
