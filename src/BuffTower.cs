@@ -1,5 +1,4 @@
 using System.Collections;
-using Scripts.Buildings.Towers;
 using UnityEngine;
 
 namespace GarvaNo

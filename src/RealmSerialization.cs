@@ -1,6 +1,3 @@
-using Scripts.Buildings.Towers;
-using Scripts.Models;
-using Scripts.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;

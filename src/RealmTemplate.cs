@@ -1,5 +1,3 @@
-using Scripts.Buildings.Towers;
-using Scripts.Utilities;
 using System;
 using UnityEngine;
 

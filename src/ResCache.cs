@@ -18,6 +18,11 @@ namespace GarvaNo
         }
 
         /// <summary>
+        /// The screen width, in pixels, that the UI is laid out for in the editor.
+        /// </summary>
+        public const float referenceWidth = 960f;
+
+        /// <summary>
         /// Every getter below follows one pattern: load on first read, then return the cached
         /// reference. Paths are relative to a Resources folder and have no file extension. If
         /// nothing is found at the path, Resources.Load returns null, nothing is cached, and the

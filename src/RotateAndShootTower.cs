@@ -1,4 +1,3 @@
-using Scripts.Models.Towers.Projectiles;
 using UnityEngine;
 
 namespace GarvaNo
