@@ -23,9 +23,8 @@ namespace GarvaNo.Tests
                 Path.Combine(Path.GetTempPath(), "garvano-tests", Guid.NewGuid().ToString("N")));
             AppConfig.SetInstance(new AppConfig());
             Player.Current = null;
-            // Reset destroyed the object that AWSInit attached once, and that runs the cloud's
+            // Reset destroyed the object that AWSInit attaches only once, and that runs the cloud's
             // callbacks on the main thread.
-            AWSInit.InitIfNeeded();
             Amazon.UnityInitializer.AttachToGameObject(new GameObject("AWSInitGO"));
         }
 
