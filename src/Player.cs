@@ -685,7 +685,7 @@ namespace GarvaNo
                     // An upgrade counts only if the player can afford its cost and its tower is
                     // activated.
                     if (this.CanPay(Upgrade.AllUpgrades[i].Cost))
-                        if (this.TowerActivated(Upgrade.AllUpgrades[i].TowerType.Id)) return true;
+                        if (this.TowerActivated(Upgrade.AllUpgrades[i].TowerTypeId)) return true;
                 }
                 return false;
             }
