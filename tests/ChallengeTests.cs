@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace GarvaNo.Tests
+{
+    /// <summary>
+    /// Defence challenges and the attack match, read from the shipped calibration table (every
+    /// entry one monster at internal level 1).
+    /// </summary>
+    public class ChallengeTests
+    {
+        private static readonly MonsterType BigSpider = BalanceParams.MONSTER_TYPE_BIG_SPIDER;
+        private static readonly MonsterType HugeSpider = BalanceParams.MONSTER_TYPE_HUGE_SPIDER;
+
+        /// <summary>A player as the game makes a new one, with the lives and gold upgrades bought.</summary>
+        private static Player NewPlayer()
+        {
+            TestGame.Fresh();
+            Player.Current = new Player { UniqueID = Guid.NewGuid().ToString(), AdditionalLives = 3, AdditionalGoldPerc = 10 };
+            return Player.Current;
+        }
+
+        [Fact]
+        public void DefenceChallengeHasWavesMonstersLivesGoldAndCalibratedWaves()
+        {
+            NewPlayer();
+
+            RealmDefCha cha = RealmDefCha.GetRandomRealmDefChaForCurrentPlayer();
+
+            // A level 1 player with no victories yet meets difficulty 1 only.
+            Assert.Equal(1, cha.Difficulty);
+            Assert.InRange(cha.NumberOfWaves, 7, 13);
+            Assert.True(cha.Realm.MonsterTypes.Length >= 2);
+            Assert.Equal(cha.Realm.MonsterTypes.Length, cha.Realm.MonsterTypes.Distinct().Count());
+            Assert.True(RealmCalibration.AtLeastOneMonsterCanAttackInWaveOne(cha.Realm.MonsterTypes, AppConfig.Instance.RealmDefChaInitialGold, cha.Realm.BestTowerPositions));
+            Assert.Equal(20 + 3, cha.Lives);
+            Assert.Equal(80 * 1.1f, cha.Gold, 3);
+            Assert.Equal(0, cha.WaveNumber);
+
+            Wave wave = cha.GetWaveByDefenseGold(cha.Gold);
+            Assert.Contains(wave.MonsterType, cha.Realm.MonsterTypes);
+            Assert.Equal(1 + RealmCalibration.GetAdditionalMonsterLevels(1), wave.InternalLevel);
+            Assert.Equal(1, wave.Number);
+        }
+
+        [Fact]
+        public void RealmForAttackHasCalibratedWavesAndItsMana()
+        {
+            // A new player has big spiders and demon bats at internal level 13, huge spiders at 8.
+            Player player = NewPlayer();
+            // Difficulty 13 adds 12 levels to the table's level 1: the big spiders match.
+            Realm realm = new Realm { PPK = "calib-test", RealmIndex = 1, PlayerLevel = 13, ExpectedAreaCoverage = 300, MonsterTypes = new[] { BigSpider, HugeSpider } };
+
+            PlayerRealmAttackCalib calib = player.GetPlayerRealmAttackCalib(realm);
+
+            Assert.True(calib.PlayerCanAttackRealm);
+            Assert.Equal(new[] { BigSpider, HugeSpider }, calib.PlayerAvailableMonsterTypes);
+            Assert.Equal(new[] { BigSpider }, calib.PlayerMatchingMonsters.Select(w => w.MonsterType));
+            Assert.Equal(new[] { BigSpider, HugeSpider }, calib.WavesCalibratedForRealmAttack.Select(w => w.MonsterType));
+            Assert.All(calib.WavesCalibratedForRealmAttack, w => Assert.Equal(13, w.InternalLevel));
+            Assert.All(calib.WavesCalibratedForRealmAttack, w => Assert.Equal(1, w.Number));
+
+            // The cheapest way to plunder 100 crystals: big spiders (12 mana, 3 crystals each),
+            // 34 of them, 408 mana, rounded up to 410.
+            Assert.Equal(410u, calib.CalculateMinManaToPlunderCrystals(100));
+            // The monster shop offers a full group of each available monster, its mana rounded
+            // to a multiple of 60: 5 big spiders cost 60, a huge spider's 62 gives 60.
+            Wave[] shopWaves = calib.PlayerAvailMonsters.Select(w => { Wave g = w.GetClone(); g.Number = g.MonsterType.MonstersInAGroup; return g; }).ToArray();
+            Assert.Equal(new uint[] { 60, 60 }, shopWaves.Select(w => w.ManaCostRounded));
+        }
+
+        [Fact]
+        public void RealmWithoutEnoughMatchingMonstersCannotBeAttacked()
+        {
+            Player player = NewPlayer();
+
+            // Level 16 waves: both kinds usable (at most one level above), none matching.
+            Realm tooStrong = new Realm { PPK = "calib-test", PlayerLevel = 20, MonsterTypes = new[] { BigSpider, HugeSpider } };
+            PlayerRealmAttackCalib calib = player.GetPlayerRealmAttackCalib(tooStrong);
+            Assert.Equal(2, calib.PlayerAvailMonsters.Count);
+            Assert.Empty(calib.PlayerMatchingMonsters);
+            Assert.False(calib.PlayerCanAttackRealm);
+
+            // Cobras are not the player's: one available kind is too few.
+            Realm oneKind = new Realm { PPK = "calib-test", PlayerLevel = 13, MonsterTypes = new[] { BigSpider, BalanceParams.MONSTER_TYPE_COBRA } };
+            calib = player.GetPlayerRealmAttackCalib(oneKind);
+            Assert.Single(calib.PlayerMatchingMonsters);
+            Assert.False(calib.PlayerCanAttackRealm);
+
+            // Level 1 waves: the player's monsters are too strong to be used at all.
+            Realm tooWeak = new Realm { PPK = "calib-test", PlayerLevel = 1, MonsterTypes = new[] { BigSpider, BalanceParams.MONSTER_TYPE_DEMON_BAT } };
+            calib = player.GetPlayerRealmAttackCalib(tooWeak);
+            Assert.Empty(calib.PlayerAvailMonsters);
+            Assert.False(calib.PlayerCanAttackRealm);
+        }
+    }
+}
