@@ -28,12 +28,32 @@ namespace GarvaNo.Tests
             Amazon.UnityInitializer.AttachToGameObject(new GameObject("AWSInitGO"));
         }
 
+        /// <summary>Fresh(), then a new player with a unique id as the current player.</summary>
+        public static Player FreshWithPlayer()
+        {
+            Fresh();
+            Player.Current = new Player { UniqueID = "test-" + Guid.NewGuid().ToString("N") };
+            return Player.Current;
+        }
+
         /// <summary>The manager object that LoadMainScene creates: the cloud's read and write queues.</summary>
         public static void StartManagers()
         {
             GameObject managerGO = new GameObject("_Manager0");
             managerGO.AddComponent<AWSLoadManager>();
             managerGO.AddComponent<AWSSaveManager>();
+        }
+
+        /// <summary>
+        /// Saves the player as the game does (local disk now, the cloud save postponed) and loads
+        /// it back as the start does (the local copy wins); null when nothing was read.
+        /// </summary>
+        public static Player SaveAndLoad(Player player)
+        {
+            player.SaveCurrentPlayer(false);
+            Player loaded = null;
+            DataAccess.LoadPlayer(player.UniqueID, null, obj => loaded = (Player)obj);
+            return loaded;
         }
 
         public static void RunFramesUntil(Func<bool> done, double timeoutSecs = 30)
