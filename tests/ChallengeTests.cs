@@ -16,9 +16,10 @@ namespace GarvaNo.Tests
         /// <summary>A player as the game makes a new one, with the lives and gold upgrades bought.</summary>
         private static Player NewPlayer()
         {
-            TestGame.Fresh();
-            Player.Current = new Player { UniqueID = Guid.NewGuid().ToString(), AdditionalLives = 3, AdditionalGoldPerc = 10 };
-            return Player.Current;
+            Player player = TestGame.FreshWithPlayer();
+            player.AdditionalLives = 3;
+            player.AdditionalGoldPerc = 10;
+            return player;
         }
 
         [Fact]
