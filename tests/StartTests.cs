@@ -35,7 +35,7 @@ namespace GarvaNo.Tests
 
             Player player = Player.Current;
             Assert.Contains("New player with UniqueId " + player.UniqueID, log);
-            Assert.InRange(loadingBar.fillAmount, 0.9f, 1f);
+            Assert.Equal(1f, loadingBar.fillAmount);
             Player local = null;
             // The local record answers at once.
             DataAccess.LoadPlayer(player.UniqueID, null, obj => local = (Player)obj);

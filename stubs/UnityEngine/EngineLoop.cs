@@ -311,8 +311,8 @@ namespace UnityEngine
         public bool isDone { get; private set; }
 
         /// <summary>
-        /// One frame of loading; on the fourth the scene is swapped: every root object not kept by
-        /// DontDestroyOnLoad is destroyed.
+        /// One frame of loading; on the fourth the load is done (progress 1), and on the next the
+        /// scene is swapped: every root object not kept by DontDestroyOnLoad is destroyed.
         /// </summary>
         internal void Progress()
         {
@@ -322,6 +322,12 @@ namespace UnityEngine
                 progress = 0.3f * frames;
                 return;
             }
+            if (frames == 4)
+            {
+                progress = 1;
+                isDone = true;
+                return;
+            }
             foreach (GameObject go in EngineLoop.objects.ToArray())
             {
                 if (go.transform.parent == null && !go.keptOnLoad)
@@ -329,8 +335,6 @@ namespace UnityEngine
                     EngineLoop.DestroyNow(go);
                 }
             }
-            progress = 1;
-            isDone = true;
             EngineLoop.loads.Remove(this);
         }
     }
