@@ -20,17 +20,9 @@ namespace Example
 
         public static int Main()
         {
-            Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
-            Image loadingBarFull = new GameObject("LoadingBarFull").AddComponent<Image>();
-            loadingBarFull.transform.SetParent(canvas.transform);
-
-            // Unity sets the serialized fields before Awake.
-            GameObject loader = new GameObject("LoadMainScene");
-            loader.SetActive(false);
-            LoadMainScene loadMainScene = loader.AddComponent<LoadMainScene>();
-            loadMainScene.loadingBarFull = loadingBarFull;
-            loadMainScene.canvas = canvas;
-            loader.SetActive(true);
+            LoadMainScene loadMainScene = CreateLoadingScene();
+            GameObject loader = loadMainScene.gameObject;
+            Image loadingBarFull = loadMainScene.loadingBarFull;
 
             // The load of Main is done when it has swapped out the loading scene's objects.
             Stopwatch stopwatch = Stopwatch.StartNew();
@@ -56,6 +48,25 @@ namespace Example
             }
             Application.Quit();
             return 0;
+        }
+
+        /// <summary>
+        /// The loading scene's object with LoadMainScene, and the Image and Canvas that its
+        /// inspector fields name, set before Awake as Unity sets serialized fields.
+        /// </summary>
+        public static LoadMainScene CreateLoadingScene()
+        {
+            Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
+            Image loadingBarFull = new GameObject("LoadingBarFull").AddComponent<Image>();
+            loadingBarFull.transform.SetParent(canvas.transform);
+
+            GameObject loader = new GameObject("LoadMainScene");
+            loader.SetActive(false);
+            LoadMainScene loadMainScene = loader.AddComponent<LoadMainScene>();
+            loadMainScene.loadingBarFull = loadingBarFull;
+            loadMainScene.canvas = canvas;
+            loader.SetActive(true);
+            return loadMainScene;
         }
 
         /// <summary>One frame at about 60 per second; network callbacks arrive meanwhile.</summary>

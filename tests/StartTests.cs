@@ -72,22 +72,15 @@ namespace GarvaNo.Tests
         }
 
         /// <summary>
-        /// Unity's part, as the example does it: the loading scene's object, its fields set before
-        /// Awake; frames until the load of Main has swapped out the loading scene.
+        /// Unity's part, as the example does it: the loading scene; frames until the load of Main
+        /// has swapped it out.
         /// </summary>
         static Image StartUntilMainIsLoaded()
         {
-            Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
-            Image loadingBarFull = new GameObject("LoadingBarFull").AddComponent<Image>();
-            loadingBarFull.transform.SetParent(canvas.transform);
-            GameObject loader = new GameObject("LoadMainScene");
-            loader.SetActive(false);
-            LoadMainScene loadMainScene = loader.AddComponent<LoadMainScene>();
-            loadMainScene.loadingBarFull = loadingBarFull;
-            loadMainScene.canvas = canvas;
-            loader.SetActive(true);
+            LoadMainScene loadMainScene = Example.Program.CreateLoadingScene();
+            GameObject loader = loadMainScene.gameObject;
             TestGame.RunFramesUntil(() => SceneManager.LastRequestedScene == "Main" && loader == null);
-            return loadingBarFull;
+            return loadMainScene.loadingBarFull;
         }
     }
 }
