@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Amazon;
 using Amazon.CognitoIdentity;
 using Amazon.DynamoDBv2;
@@ -268,7 +269,7 @@ namespace GarvaNo {
 				ExpressionAttributeValues = new Dictionary<string, AttributeValue> {
 					{":maav", new AttributeValue {N = defaultValues.MinAllowedAppVersion.ToString()}},
 					{":sm", new AttributeValue {S = defaultValues.StopMessage}},
-					{":paxptbp", new AttributeValue {N = defaultValues.PlayerAttackMaxPercToBePlundered.ToString()}},
+					{":paxptbp", new AttributeValue {N = defaultValues.PlayerAttackMaxPercToBePlundered.ToString(CultureInfo.InvariantCulture)}},
 					{":pamaqtba", new AttributeValue {N = defaultValues.PlayerAttackMinAvailableQuantityToBeAttacked.ToString()}},
 					{":partlao", new AttributeValue {N = defaultValues.PlayerAttackRealmsToLoadAtOnce.ToString()}},
 					{":palxad", new AttributeValue {N = defaultValues.PlayerAttackLevelMaxAdjustmentDown.ToString()}},
@@ -278,17 +279,17 @@ namespace GarvaNo {
 					{":pamlmdu", new AttributeValue {N = defaultValues.PlayerAttackMonsterLevelMatchingDeltaUp.ToString()}},
 					{":pammpm", new AttributeValue {N = defaultValues.PlayerAttackMinMatchingPlayerMonsters.ToString()}},
 					{":pamapm", new AttributeValue {N = defaultValues.PlayerAttackMinAvailablePlayerMonsters.ToString()}},
-					{":papoctbpwm", new AttributeValue {N = defaultValues.PlayerAttackPercOfCrystalsToBePlunderedWithMana.ToString()}},
-					{":scc", new AttributeValue {N = defaultValues.ScoreCrystalsContribution.ToString()}},
-					{":saec", new AttributeValue {N = defaultValues.ScoreAttackExpContribution.ToString()}},
-					{":npptgr", new AttributeValue {N = defaultValues.NoPlayerProbToGenerateRealm.ToString()}},
-					{":nphtp", new AttributeValue {N = defaultValues.NoPlayerHoursToPlunder.ToString()}},
-					{":pdamla", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsA.ToString()}},
-					{":pdamlb", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsB.ToString()}},
-					{":pdamlc", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsC.ToString()}},
-					{":pdamld", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsD.ToString()}},
+					{":papoctbpwm", new AttributeValue {N = defaultValues.PlayerAttackPercOfCrystalsToBePlunderedWithMana.ToString(CultureInfo.InvariantCulture)}},
+					{":scc", new AttributeValue {N = defaultValues.ScoreCrystalsContribution.ToString(CultureInfo.InvariantCulture)}},
+					{":saec", new AttributeValue {N = defaultValues.ScoreAttackExpContribution.ToString(CultureInfo.InvariantCulture)}},
+					{":npptgr", new AttributeValue {N = defaultValues.NoPlayerProbToGenerateRealm.ToString(CultureInfo.InvariantCulture)}},
+					{":nphtp", new AttributeValue {N = defaultValues.NoPlayerHoursToPlunder.ToString(CultureInfo.InvariantCulture)}},
+					{":pdamla", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsA.ToString(CultureInfo.InvariantCulture)}},
+					{":pdamlb", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsB.ToString(CultureInfo.InvariantCulture)}},
+					{":pdamlc", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsC.ToString(CultureInfo.InvariantCulture)}},
+					{":pdamld", new AttributeValue {N = defaultValues.PlayerDefenseAdditionalMonsterLevelsD.ToString(CultureInfo.InvariantCulture)}},
 					{":cacis", new AttributeValue {N = defaultValues.CheckAppConfigIntervalSecs.ToString()}},
-					{":bacpe", new AttributeValue {N = defaultValues.BestAreaCoveragePlayerEff.ToString()}},
+					{":bacpe", new AttributeValue {N = defaultValues.BestAreaCoveragePlayerEff.ToString(CultureInfo.InvariantCulture)}},
 					{":dcdr", new AttributeValue {N = defaultValues.DefChalDifficultyRange.ToString()}},
 					{":dvnfnla", new AttributeValue {N = defaultValues.DefVictoriesNeededForNextLevelA.ToString()}},
 					{":dvnfnlb", new AttributeValue {N = defaultValues.DefVictoriesNeededForNextLevelB.ToString()}},
@@ -299,87 +300,87 @@ namespace GarvaNo {
 					{":icq", new AttributeValue {N = defaultValues.InitialCrystalsQuantity.ToString()}},
 					{":pcrh", new AttributeValue {N = defaultValues.PlayerChalsResetHours.ToString()}},
 					{":pstais", new AttributeValue {N = defaultValues.PlayerSaveToAwsIntervalSecs.ToString()}},
-					{":dcsbw", new AttributeValue {N = defaultValues.DefChalSecondsBetweenWaves.ToString()}},
+					{":dcsbw", new AttributeValue {N = defaultValues.DefChalSecondsBetweenWaves.ToString(CultureInfo.InvariantCulture)}},
 					{":wpwsidcm", new AttributeValue {N = defaultValues.WavesPerWaveSetInDefChalMin.ToString()}},
 					{":wpwsidcx", new AttributeValue {N = defaultValues.WavesPerWaveSetInDefChalMax.ToString()}},
-					{":sbsidc", new AttributeValue {N = defaultValues.SecsBeforeSpawningInDefChal.ToString()}},
-					{":dcptgstmw", new AttributeValue {N = defaultValues.DefChalProbToGenerateSameTypeMonsterWaveset.ToString()}},
+					{":sbsidc", new AttributeValue {N = defaultValues.SecsBeforeSpawningInDefChal.ToString(CultureInfo.InvariantCulture)}},
+					{":dcptgstmw", new AttributeValue {N = defaultValues.DefChalProbToGenerateSameTypeMonsterWaveset.ToString(CultureInfo.InvariantCulture)}},
 					{":tucpa", new AttributeValue {N = defaultValues.TowerUpgradesCostPrimaryA.ToString()}},
 					{":tucpb", new AttributeValue {N = defaultValues.TowerUpgradesCostPrimaryB.ToString()}},
 					{":tucsa", new AttributeValue {N = defaultValues.TowerUpgradesCostSecondaryA.ToString()}},
 					{":tucsb", new AttributeValue {N = defaultValues.TowerUpgradesCostSecondaryB.ToString()}},
-					{":tpams", new AttributeValue {N = defaultValues.TowerPauseAfterMovedSecs.ToString()}},
+					{":tpams", new AttributeValue {N = defaultValues.TowerPauseAfterMovedSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":mrpha", new AttributeValue {N = defaultValues.MineResPerHourA.ToString()}},
 					{":mrphb", new AttributeValue {N = defaultValues.MineResPerHourB.ToString()}},
 					{":maqhea", new AttributeValue {N = defaultValues.MineAvailableQuantityHoursEqA.ToString()}},
 					{":maqheb", new AttributeValue {N = defaultValues.MineAvailableQuantityHoursEqB.ToString()}},
-					{":maqvp", new AttributeValue {N = defaultValues.MineAvailableQuantityVariationPerc.ToString()}},
-					{":mxph", new AttributeValue {N = defaultValues.MineMaxProductionHours.ToString()}},
+					{":maqvp", new AttributeValue {N = defaultValues.MineAvailableQuantityVariationPerc.ToString(CultureInfo.InvariantCulture)}},
+					{":mxph", new AttributeValue {N = defaultValues.MineMaxProductionHours.ToString(CultureInfo.InvariantCulture)}},
 					{":raomim", new AttributeValue {N = defaultValues.RefreshAttacksOnMeIntervalMins.ToString()}},
 					{":aomiah", new AttributeValue {N = defaultValues.AttacksOnMeIgnoreAfterHours.ToString()}},
 					{":xewbmfaa", new AttributeValue {N = defaultValues.MaxExpWonByMonstersForAttackA.ToString()}},
 					{":xewbmfab", new AttributeValue {N = defaultValues.MaxExpWonByMonstersForAttackB.ToString()}},
-					{":grpmp", new AttributeValue {N = defaultValues.GoldRewardPerMonsterPower.ToString()}},
+					{":grpmp", new AttributeValue {N = defaultValues.GoldRewardPerMonsterPower.ToString(CultureInfo.InvariantCulture)}},
 					{":pfc", new AttributeValue {N = defaultValues.PlayerFreeChals.ToString()}},
 					{":xccic", new AttributeValue {N = defaultValues.MaxChalCostInCrystals.ToString()}},
-					{":ccica", new AttributeValue {N = defaultValues.ChalCostInCrystalsA.ToString()}},
-					{":ccicb", new AttributeValue {N = defaultValues.ChalCostInCrystalsB.ToString()}},
-					{":ccicc", new AttributeValue {N = defaultValues.ChalCostInCrystalsC.ToString()}},
-					{":asmc", new AttributeValue {N = defaultValues.AttackSpecialMonsterCooldown.ToString()}},
+					{":ccica", new AttributeValue {N = defaultValues.ChalCostInCrystalsA.ToString(CultureInfo.InvariantCulture)}},
+					{":ccicb", new AttributeValue {N = defaultValues.ChalCostInCrystalsB.ToString(CultureInfo.InvariantCulture)}},
+					{":ccicc", new AttributeValue {N = defaultValues.ChalCostInCrystalsC.ToString(CultureInfo.InvariantCulture)}},
+					{":asmc", new AttributeValue {N = defaultValues.AttackSpecialMonsterCooldown.ToString(CultureInfo.InvariantCulture)}},
 					{":npmeac", new AttributeValue {N = defaultValues.NoPlayerMinExpectedAreaCoverage.ToString()}},
 					{":bsa0ahg", new AttributeValue {N = defaultValues.BigSpiderAction0AbsoluteHealthGain.ToString()}},
 					{":bsa0mml", new AttributeValue {N = defaultValues.BigSpiderAction0MinMonsterLevel.ToString()}},
-					{":bsa0cs", new AttributeValue {N = defaultValues.BigSpiderAction0CooldownSecs.ToString()}},
-					{":hsa0phg", new AttributeValue {N = defaultValues.HugeSpiderAction0ProportionalHealthGain.ToString()}},
-					{":hsa0ar", new AttributeValue {N = defaultValues.HugeSpiderAction0AreaRadius.ToString()}},
+					{":bsa0cs", new AttributeValue {N = defaultValues.BigSpiderAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":hsa0phg", new AttributeValue {N = defaultValues.HugeSpiderAction0ProportionalHealthGain.ToString(CultureInfo.InvariantCulture)}},
+					{":hsa0ar", new AttributeValue {N = defaultValues.HugeSpiderAction0AreaRadius.ToString(CultureInfo.InvariantCulture)}},
 					{":hsa0mml", new AttributeValue {N = defaultValues.HugeSpiderAction0MinMonsterLevel.ToString()}},
-					{":hsa0cs", new AttributeValue {N = defaultValues.HugeSpiderAction0CooldownSecs.ToString()}},
-					{":bdwa0psg", new AttributeValue {N = defaultValues.BlueDemonWolfAction0ProportionalSpeedGain.ToString()}},
-					{":bdwa0ds", new AttributeValue {N = defaultValues.BlueDemonWolfAction0DurationSecs.ToString()}},
+					{":hsa0cs", new AttributeValue {N = defaultValues.HugeSpiderAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":bdwa0psg", new AttributeValue {N = defaultValues.BlueDemonWolfAction0ProportionalSpeedGain.ToString(CultureInfo.InvariantCulture)}},
+					{":bdwa0ds", new AttributeValue {N = defaultValues.BlueDemonWolfAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":bdwa0mml", new AttributeValue {N = defaultValues.BlueDemonWolfAction0MinMonsterLevel.ToString()}},
-					{":bdwa0cs", new AttributeValue {N = defaultValues.BlueDemonWolfAction0CooldownSecs.ToString()}},
-					{":dba0psg", new AttributeValue {N = defaultValues.DemonBatAction0ProportionalSpeedGain.ToString()}},
-					{":dba0ds", new AttributeValue {N = defaultValues.DemonBatAction0DurationSecs.ToString()}},
+					{":bdwa0cs", new AttributeValue {N = defaultValues.BlueDemonWolfAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":dba0psg", new AttributeValue {N = defaultValues.DemonBatAction0ProportionalSpeedGain.ToString(CultureInfo.InvariantCulture)}},
+					{":dba0ds", new AttributeValue {N = defaultValues.DemonBatAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":dba0mml", new AttributeValue {N = defaultValues.DemonBatAction0MinMonsterLevel.ToString()}},
-					{":dba0cs", new AttributeValue {N = defaultValues.DemonBatAction0CooldownSecs.ToString()}},
-					{":ca0rag", new AttributeValue {N = defaultValues.CobraAction0ResistanceAbsoluteGain.ToString()}},
-					{":ca0ds", new AttributeValue {N = defaultValues.CobraAction0DurationSecs.ToString()}},
+					{":dba0cs", new AttributeValue {N = defaultValues.DemonBatAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":ca0rag", new AttributeValue {N = defaultValues.CobraAction0ResistanceAbsoluteGain.ToString(CultureInfo.InvariantCulture)}},
+					{":ca0ds", new AttributeValue {N = defaultValues.CobraAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":ca0mml", new AttributeValue {N = defaultValues.CobraAction0MinMonsterLevel.ToString()}},
-					{":ca0cs", new AttributeValue {N = defaultValues.CobraAction0CooldownSecs.ToString()}},
-					{":kca0rag", new AttributeValue {N = defaultValues.KingCobraAction0ResistanceAbsoluteGain.ToString()}},
-					{":kca0ds", new AttributeValue {N = defaultValues.KingCobraAction0DurationSecs.ToString()}},
+					{":ca0cs", new AttributeValue {N = defaultValues.CobraAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":kca0rag", new AttributeValue {N = defaultValues.KingCobraAction0ResistanceAbsoluteGain.ToString(CultureInfo.InvariantCulture)}},
+					{":kca0ds", new AttributeValue {N = defaultValues.KingCobraAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":kca0mml", new AttributeValue {N = defaultValues.KingCobraAction0MinMonsterLevel.ToString()}},
-					{":kca0cs", new AttributeValue {N = defaultValues.KingCobraAction0CooldownSecs.ToString()}},
-					{":kca0ar", new AttributeValue {N = defaultValues.KingCobraAction0AreaRadius.ToString()}},
-					{":osa0rag", new AttributeValue {N = defaultValues.OrcSlingerAction0ResistanceAbsoluteGain.ToString()}},
-					{":osa0ds", new AttributeValue {N = defaultValues.OrcSlingerAction0DurationSecs.ToString()}},
+					{":kca0cs", new AttributeValue {N = defaultValues.KingCobraAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":kca0ar", new AttributeValue {N = defaultValues.KingCobraAction0AreaRadius.ToString(CultureInfo.InvariantCulture)}},
+					{":osa0rag", new AttributeValue {N = defaultValues.OrcSlingerAction0ResistanceAbsoluteGain.ToString(CultureInfo.InvariantCulture)}},
+					{":osa0ds", new AttributeValue {N = defaultValues.OrcSlingerAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":osa0mml", new AttributeValue {N = defaultValues.OrcSlingerAction0MinMonsterLevel.ToString()}},
-					{":osa0cs", new AttributeValue {N = defaultValues.OrcSlingerAction0CooldownSecs.ToString()}},
-					{":oca0rag", new AttributeValue {N = defaultValues.OrcChiefAction0ResistanceAbsoluteGain.ToString()}},
-					{":oca0ds", new AttributeValue {N = defaultValues.OrcChiefAction0DurationSecs.ToString()}},
+					{":osa0cs", new AttributeValue {N = defaultValues.OrcSlingerAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":oca0rag", new AttributeValue {N = defaultValues.OrcChiefAction0ResistanceAbsoluteGain.ToString(CultureInfo.InvariantCulture)}},
+					{":oca0ds", new AttributeValue {N = defaultValues.OrcChiefAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":oca0mml", new AttributeValue {N = defaultValues.OrcChiefAction0MinMonsterLevel.ToString()}},
-					{":oca0cs", new AttributeValue {N = defaultValues.OrcChiefAction0CooldownSecs.ToString()}},
-					{":oca0ar", new AttributeValue {N = defaultValues.OrcChiefAction0AreaRadius.ToString()}},
-					{":hdba0psg", new AttributeValue {N = defaultValues.HugeDemonBatAction0ProportionalSpeedGain.ToString()}},
-					{":hdba0ds", new AttributeValue {N = defaultValues.HugeDemonBatAction0DurationSecs.ToString()}},
+					{":oca0cs", new AttributeValue {N = defaultValues.OrcChiefAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":oca0ar", new AttributeValue {N = defaultValues.OrcChiefAction0AreaRadius.ToString(CultureInfo.InvariantCulture)}},
+					{":hdba0psg", new AttributeValue {N = defaultValues.HugeDemonBatAction0ProportionalSpeedGain.ToString(CultureInfo.InvariantCulture)}},
+					{":hdba0ds", new AttributeValue {N = defaultValues.HugeDemonBatAction0DurationSecs.ToString(CultureInfo.InvariantCulture)}},
 					{":hdba0mml", new AttributeValue {N = defaultValues.HugeDemonBatAction0MinMonsterLevel.ToString()}},
-					{":hdba0cs", new AttributeValue {N = defaultValues.HugeDemonBatAction0CooldownSecs.ToString()}},
-					{":hdba0ar", new AttributeValue {N = defaultValues.HugeDemonBatAction0AreaRadius.ToString()}},
+					{":hdba0cs", new AttributeValue {N = defaultValues.HugeDemonBatAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":hdba0ar", new AttributeValue {N = defaultValues.HugeDemonBatAction0AreaRadius.ToString(CultureInfo.InvariantCulture)}},
 					{":ssa0ahg", new AttributeValue {N = defaultValues.SmallSpiderAction0AbsoluteHealthGain.ToString()}},
 					{":ssa0mml", new AttributeValue {N = defaultValues.SmallSpiderAction0MinMonsterLevel.ToString()}},
-					{":ssa0cs", new AttributeValue {N = defaultValues.SmallSpiderAction0CooldownSecs.ToString()}},
-					{":gcmcte", new AttributeValue {N = defaultValues.GreenCrystalMineChanceToExplore.ToString()}},
-					{":rcmcte", new AttributeValue {N = defaultValues.RedCrystalMineChanceToExplore.ToString()}},
-					{":bcmcte", new AttributeValue {N = defaultValues.BlueCrystalMineChanceToExplore.ToString()}},
-					{":ltcte", new AttributeValue {N = defaultValues.LostTempleChanceToExplore.ToString()}},
-					{":accte", new AttributeValue {N = defaultValues.AbandonedCampChanceToExplore.ToString()}},
-					{":tccte", new AttributeValue {N = defaultValues.TreasureChestChanceToExplore.ToString()}},
-					{":ltdirm", new AttributeValue {N = defaultValues.LostTempleDefenseInstantRewardMultiplier.ToString()}},
-					{":acdirm", new AttributeValue {N = defaultValues.AbandonedCampDefenseInstantRewardMultiplier.ToString()}},
-					{":tcdirm", new AttributeValue {N = defaultValues.TreasureChestDefenseInstantRewardMultiplier.ToString()}},
+					{":ssa0cs", new AttributeValue {N = defaultValues.SmallSpiderAction0CooldownSecs.ToString(CultureInfo.InvariantCulture)}},
+					{":gcmcte", new AttributeValue {N = defaultValues.GreenCrystalMineChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":rcmcte", new AttributeValue {N = defaultValues.RedCrystalMineChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":bcmcte", new AttributeValue {N = defaultValues.BlueCrystalMineChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":ltcte", new AttributeValue {N = defaultValues.LostTempleChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":accte", new AttributeValue {N = defaultValues.AbandonedCampChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":tccte", new AttributeValue {N = defaultValues.TreasureChestChanceToExplore.ToString(CultureInfo.InvariantCulture)}},
+					{":ltdirm", new AttributeValue {N = defaultValues.LostTempleDefenseInstantRewardMultiplier.ToString(CultureInfo.InvariantCulture)}},
+					{":acdirm", new AttributeValue {N = defaultValues.AbandonedCampDefenseInstantRewardMultiplier.ToString(CultureInfo.InvariantCulture)}},
+					{":tcdirm", new AttributeValue {N = defaultValues.TreasureChestDefenseInstantRewardMultiplier.ToString(CultureInfo.InvariantCulture)}},
 					{":dirca", new AttributeValue {N = defaultValues.DefenseInstantRewardCrystalsA.ToString()}},
 					{":dircb", new AttributeValue {N = defaultValues.DefenseInstantRewardCrystalsB.ToString()}},
-					{":dircvp", new AttributeValue {N = defaultValues.DefenseInstantRewardCrystalsVariationPerc.ToString()}},
+					{":dircvp", new AttributeValue {N = defaultValues.DefenseInstantRewardCrystalsVariationPerc.ToString(CultureInfo.InvariantCulture)}},
 				},
 				ReturnConsumedCapacity = "TOTAL",
 				UpdateExpression = "SET #maav = :maav, #sm = :sm, #paxptbp = :paxptbp, #pamaqtba = :pamaqtba, #partlao = :partlao, #palxad = :palxad, #palxau = :palxau, #pasmlda = :pasmlda, #pamlmdd = :pamlmdd, #pamlmdu = :pamlmdu, #pammpm = :pammpm, #pamapm = :pamapm, #papoctbpwm = :papoctbpwm, #scc = :scc, #saec = :saec, #npptgr = :npptgr, #nphtp = :nphtp, #pdamla = :pdamla, #pdamlb = :pdamlb, #pdamlc = :pdamlc, #pdamld = :pdamld, #cacis = :cacis, #bacpe = :bacpe, #dcdr = :dcdr, #dvnfnla = :dvnfnla, #dvnfnlb = :dvnfnlb, #l1dr0uv = :l1dr0uv, #l1dr1uv = :l1dr1uv, #rdcl = :rdcl, #rdcig = :rdcig, #icq = :icq, #pcrh = :pcrh, #pstais = :pstais, #dcsbw = :dcsbw, #wpwsidcm = :wpwsidcm, #wpwsidcx = :wpwsidcx, #sbsidc = :sbsidc, #dcptgstmw = :dcptgstmw, #tucpa = :tucpa, #tucpb = :tucpb, #tucsa = :tucsa, #tucsb = :tucsb, #tpams = :tpams, #mrpha = :mrpha, #mrphb = :mrphb, #maqhea = :maqhea, #maqheb = :maqheb, #maqvp = :maqvp, #mxph = :mxph, #raomim = :raomim, #aomiah = :aomiah, #xewbmfaa = :xewbmfaa, #xewbmfab = :xewbmfab, #grpmp = :grpmp, #pfc = :pfc, #xccic = :xccic, #ccica = :ccica, #ccicb = :ccicb, #ccicc = :ccicc, #asmc = :asmc, #npmeac = :npmeac, #bsa0ahg = :bsa0ahg, #bsa0mml = :bsa0mml, #bsa0cs = :bsa0cs, #hsa0phg = :hsa0phg, #hsa0ar = :hsa0ar, #hsa0mml = :hsa0mml, #hsa0cs = :hsa0cs, #bdwa0psg = :bdwa0psg, #bdwa0ds = :bdwa0ds, #bdwa0mml = :bdwa0mml, #bdwa0cs = :bdwa0cs, #dba0psg = :dba0psg, #dba0ds = :dba0ds, #dba0mml = :dba0mml, #dba0cs = :dba0cs, #ca0rag = :ca0rag, #ca0ds = :ca0ds, #ca0mml = :ca0mml, #ca0cs = :ca0cs, #kca0rag = :kca0rag, #kca0ds = :kca0ds, #kca0mml = :kca0mml, #kca0cs = :kca0cs, #kca0ar = :kca0ar, #osa0rag = :osa0rag, #osa0ds = :osa0ds, #osa0mml = :osa0mml, #osa0cs = :osa0cs, #oca0rag = :oca0rag, #oca0ds = :oca0ds, #oca0mml = :oca0mml, #oca0cs = :oca0cs, #oca0ar = :oca0ar, #hdba0psg = :hdba0psg, #hdba0ds = :hdba0ds, #hdba0mml = :hdba0mml, #hdba0cs = :hdba0cs, #hdba0ar = :hdba0ar, #ssa0ahg = :ssa0ahg, #ssa0mml = :ssa0mml, #ssa0cs = :ssa0cs, #gcmcte = :gcmcte, #rcmcte = :rcmcte, #bcmcte = :bcmcte, #ltcte = :ltcte, #accte = :accte, #tccte = :tccte, #ltdirm = :ltdirm, #acdirm = :acdirm, #tcdirm = :tcdirm, #dirca = :dirca, #dircb = :dircb, #dircvp = :dircvp"
@@ -461,7 +462,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("paxptbp", out v)) {
-				var loadedPlayerAttackMaxPercToBePlundered = float.Parse(v.N);
+				var loadedPlayerAttackMaxPercToBePlundered = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerAttackMaxPercToBePlundered != retVal.PlayerAttackMaxPercToBePlundered) {
 					retVal.PlayerAttackMaxPercToBePlundered = loadedPlayerAttackMaxPercToBePlundered;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Attack Max Perc To Be Plundered = " + loadedPlayerAttackMaxPercToBePlundered);
@@ -561,7 +562,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("papoctbpwm", out v)) {
-				var loadedPlayerAttackPercOfCrystalsToBePlunderedWithMana = float.Parse(v.N);
+				var loadedPlayerAttackPercOfCrystalsToBePlunderedWithMana = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerAttackPercOfCrystalsToBePlunderedWithMana != retVal.PlayerAttackPercOfCrystalsToBePlunderedWithMana) {
 					retVal.PlayerAttackPercOfCrystalsToBePlunderedWithMana = loadedPlayerAttackPercOfCrystalsToBePlunderedWithMana;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Attack Perc Of Crystals To Be Plundered With Mana = " + loadedPlayerAttackPercOfCrystalsToBePlunderedWithMana);
@@ -571,7 +572,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("scc", out v)) {
-				var loadedScoreCrystalsContribution = float.Parse(v.N);
+				var loadedScoreCrystalsContribution = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedScoreCrystalsContribution != retVal.ScoreCrystalsContribution) {
 					retVal.ScoreCrystalsContribution = loadedScoreCrystalsContribution;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Score Crystals Contribution = " + loadedScoreCrystalsContribution);
@@ -581,7 +582,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("saec", out v)) {
-				var loadedScoreAttackExpContribution = float.Parse(v.N);
+				var loadedScoreAttackExpContribution = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedScoreAttackExpContribution != retVal.ScoreAttackExpContribution) {
 					retVal.ScoreAttackExpContribution = loadedScoreAttackExpContribution;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Score Attack Exp Contribution = " + loadedScoreAttackExpContribution);
@@ -591,7 +592,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("npptgr", out v)) {
-				var loadedNoPlayerProbToGenerateRealm = float.Parse(v.N);
+				var loadedNoPlayerProbToGenerateRealm = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedNoPlayerProbToGenerateRealm != retVal.NoPlayerProbToGenerateRealm) {
 					retVal.NoPlayerProbToGenerateRealm = loadedNoPlayerProbToGenerateRealm;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. No Player Prob To Generate Realm = " + loadedNoPlayerProbToGenerateRealm);
@@ -601,7 +602,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("nphtp", out v)) {
-				var loadedNoPlayerHoursToPlunder = float.Parse(v.N);
+				var loadedNoPlayerHoursToPlunder = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedNoPlayerHoursToPlunder != retVal.NoPlayerHoursToPlunder) {
 					retVal.NoPlayerHoursToPlunder = loadedNoPlayerHoursToPlunder;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. No Player Hours To Plunder = " + loadedNoPlayerHoursToPlunder);
@@ -611,7 +612,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("pdamla", out v)) {
-				var loadedPlayerDefenseAdditionalMonsterLevelsA = float.Parse(v.N);
+				var loadedPlayerDefenseAdditionalMonsterLevelsA = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerDefenseAdditionalMonsterLevelsA != retVal.PlayerDefenseAdditionalMonsterLevelsA) {
 					retVal.PlayerDefenseAdditionalMonsterLevelsA = loadedPlayerDefenseAdditionalMonsterLevelsA;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Defense Additional Monster Levels A = " + loadedPlayerDefenseAdditionalMonsterLevelsA);
@@ -621,7 +622,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("pdamlb", out v)) {
-				var loadedPlayerDefenseAdditionalMonsterLevelsB = float.Parse(v.N);
+				var loadedPlayerDefenseAdditionalMonsterLevelsB = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerDefenseAdditionalMonsterLevelsB != retVal.PlayerDefenseAdditionalMonsterLevelsB) {
 					retVal.PlayerDefenseAdditionalMonsterLevelsB = loadedPlayerDefenseAdditionalMonsterLevelsB;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Defense Additional Monster Levels B = " + loadedPlayerDefenseAdditionalMonsterLevelsB);
@@ -631,7 +632,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("pdamlc", out v)) {
-				var loadedPlayerDefenseAdditionalMonsterLevelsC = float.Parse(v.N);
+				var loadedPlayerDefenseAdditionalMonsterLevelsC = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerDefenseAdditionalMonsterLevelsC != retVal.PlayerDefenseAdditionalMonsterLevelsC) {
 					retVal.PlayerDefenseAdditionalMonsterLevelsC = loadedPlayerDefenseAdditionalMonsterLevelsC;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Defense Additional Monster Levels C = " + loadedPlayerDefenseAdditionalMonsterLevelsC);
@@ -641,7 +642,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("pdamld", out v)) {
-				var loadedPlayerDefenseAdditionalMonsterLevelsD = float.Parse(v.N);
+				var loadedPlayerDefenseAdditionalMonsterLevelsD = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedPlayerDefenseAdditionalMonsterLevelsD != retVal.PlayerDefenseAdditionalMonsterLevelsD) {
 					retVal.PlayerDefenseAdditionalMonsterLevelsD = loadedPlayerDefenseAdditionalMonsterLevelsD;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Player Defense Additional Monster Levels D = " + loadedPlayerDefenseAdditionalMonsterLevelsD);
@@ -661,7 +662,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("bacpe", out v)) {
-				var loadedBestAreaCoveragePlayerEff = float.Parse(v.N);
+				var loadedBestAreaCoveragePlayerEff = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBestAreaCoveragePlayerEff != retVal.BestAreaCoveragePlayerEff) {
 					retVal.BestAreaCoveragePlayerEff = loadedBestAreaCoveragePlayerEff;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Best Area Coverage Player Eff = " + loadedBestAreaCoveragePlayerEff);
@@ -771,7 +772,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("dcsbw", out v)) {
-				var loadedDefChalSecondsBetweenWaves = float.Parse(v.N);
+				var loadedDefChalSecondsBetweenWaves = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDefChalSecondsBetweenWaves != retVal.DefChalSecondsBetweenWaves) {
 					retVal.DefChalSecondsBetweenWaves = loadedDefChalSecondsBetweenWaves;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Def Chal Seconds Between Waves = " + loadedDefChalSecondsBetweenWaves);
@@ -801,7 +802,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("sbsidc", out v)) {
-				var loadedSecsBeforeSpawningInDefChal = float.Parse(v.N);
+				var loadedSecsBeforeSpawningInDefChal = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedSecsBeforeSpawningInDefChal != retVal.SecsBeforeSpawningInDefChal) {
 					retVal.SecsBeforeSpawningInDefChal = loadedSecsBeforeSpawningInDefChal;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Secs Before Spawning In Def Chal = " + loadedSecsBeforeSpawningInDefChal);
@@ -811,7 +812,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("dcptgstmw", out v)) {
-				var loadedDefChalProbToGenerateSameTypeMonsterWaveset = float.Parse(v.N);
+				var loadedDefChalProbToGenerateSameTypeMonsterWaveset = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDefChalProbToGenerateSameTypeMonsterWaveset != retVal.DefChalProbToGenerateSameTypeMonsterWaveset) {
 					retVal.DefChalProbToGenerateSameTypeMonsterWaveset = loadedDefChalProbToGenerateSameTypeMonsterWaveset;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Def Chal Prob To Generate Same Type Monster Waveset = " + loadedDefChalProbToGenerateSameTypeMonsterWaveset);
@@ -861,7 +862,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("tpams", out v)) {
-				var loadedTowerPauseAfterMovedSecs = float.Parse(v.N);
+				var loadedTowerPauseAfterMovedSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedTowerPauseAfterMovedSecs != retVal.TowerPauseAfterMovedSecs) {
 					retVal.TowerPauseAfterMovedSecs = loadedTowerPauseAfterMovedSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Tower Pause After Moved Secs = " + loadedTowerPauseAfterMovedSecs);
@@ -911,7 +912,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("maqvp", out v)) {
-				var loadedMineAvailableQuantityVariationPerc = float.Parse(v.N);
+				var loadedMineAvailableQuantityVariationPerc = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedMineAvailableQuantityVariationPerc != retVal.MineAvailableQuantityVariationPerc) {
 					retVal.MineAvailableQuantityVariationPerc = loadedMineAvailableQuantityVariationPerc;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Mine Available Quantity Variation Perc = " + loadedMineAvailableQuantityVariationPerc);
@@ -921,7 +922,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("mxph", out v)) {
-				var loadedMineMaxProductionHours = float.Parse(v.N);
+				var loadedMineMaxProductionHours = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedMineMaxProductionHours != retVal.MineMaxProductionHours) {
 					retVal.MineMaxProductionHours = loadedMineMaxProductionHours;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Mine Max Production Hours = " + loadedMineMaxProductionHours);
@@ -971,7 +972,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("grpmp", out v)) {
-				var loadedGoldRewardPerMonsterPower = float.Parse(v.N);
+				var loadedGoldRewardPerMonsterPower = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedGoldRewardPerMonsterPower != retVal.GoldRewardPerMonsterPower) {
 					retVal.GoldRewardPerMonsterPower = loadedGoldRewardPerMonsterPower;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Gold Reward Per Monster Power = " + loadedGoldRewardPerMonsterPower);
@@ -1001,7 +1002,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ccica", out v)) {
-				var loadedChalCostInCrystalsA = float.Parse(v.N);
+				var loadedChalCostInCrystalsA = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedChalCostInCrystalsA != retVal.ChalCostInCrystalsA) {
 					retVal.ChalCostInCrystalsA = loadedChalCostInCrystalsA;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Chal Cost In Crystals A = " + loadedChalCostInCrystalsA);
@@ -1011,7 +1012,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ccicb", out v)) {
-				var loadedChalCostInCrystalsB = float.Parse(v.N);
+				var loadedChalCostInCrystalsB = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedChalCostInCrystalsB != retVal.ChalCostInCrystalsB) {
 					retVal.ChalCostInCrystalsB = loadedChalCostInCrystalsB;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Chal Cost In Crystals B = " + loadedChalCostInCrystalsB);
@@ -1021,7 +1022,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ccicc", out v)) {
-				var loadedChalCostInCrystalsC = float.Parse(v.N);
+				var loadedChalCostInCrystalsC = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedChalCostInCrystalsC != retVal.ChalCostInCrystalsC) {
 					retVal.ChalCostInCrystalsC = loadedChalCostInCrystalsC;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Chal Cost In Crystals C = " + loadedChalCostInCrystalsC);
@@ -1031,7 +1032,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("asmc", out v)) {
-				float loadedAttackSpecialMonsterCooldown = float.Parse(v.N);
+				float loadedAttackSpecialMonsterCooldown = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedAttackSpecialMonsterCooldown != retVal.AttackSpecialMonsterCooldown) {
 					retVal.AttackSpecialMonsterCooldown = loadedAttackSpecialMonsterCooldown;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Attack Special Monster Cooldown = " + loadedAttackSpecialMonsterCooldown);
@@ -1071,7 +1072,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("bsa0cs", out v)) {
-				var loadedBigSpiderAction0CooldownSecs = float.Parse(v.N);
+				var loadedBigSpiderAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBigSpiderAction0CooldownSecs != retVal.BigSpiderAction0CooldownSecs) {
 					retVal.BigSpiderAction0CooldownSecs = loadedBigSpiderAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Big Spider Action 0 Cooldown Secs = " + loadedBigSpiderAction0CooldownSecs);
@@ -1081,7 +1082,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hsa0phg", out v)) {
-				var loadedHugeSpiderAction0ProportionalHealthGain = float.Parse(v.N);
+				var loadedHugeSpiderAction0ProportionalHealthGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeSpiderAction0ProportionalHealthGain != retVal.HugeSpiderAction0ProportionalHealthGain) {
 					retVal.HugeSpiderAction0ProportionalHealthGain = loadedHugeSpiderAction0ProportionalHealthGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Spider Action 0 Proportional Health Gain = " + loadedHugeSpiderAction0ProportionalHealthGain);
@@ -1091,7 +1092,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hsa0ar", out v)) {
-				var loadedHugeSpiderAction0AreaRadius = float.Parse(v.N);
+				var loadedHugeSpiderAction0AreaRadius = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeSpiderAction0AreaRadius != retVal.HugeSpiderAction0AreaRadius) {
 					retVal.HugeSpiderAction0AreaRadius = loadedHugeSpiderAction0AreaRadius;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Spider Action 0 Area Radius = " + loadedHugeSpiderAction0AreaRadius);
@@ -1111,7 +1112,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hsa0cs", out v)) {
-				var loadedHugeSpiderAction0CooldownSecs = float.Parse(v.N);
+				var loadedHugeSpiderAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeSpiderAction0CooldownSecs != retVal.HugeSpiderAction0CooldownSecs) {
 					retVal.HugeSpiderAction0CooldownSecs = loadedHugeSpiderAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Spider Action 0 Cooldown Secs = " + loadedHugeSpiderAction0CooldownSecs);
@@ -1122,7 +1123,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("bdwa0psg", out v)) {
-				var loadedBlueDemonWolfAction0ProportionalSpeedGain = float.Parse(v.N);
+				var loadedBlueDemonWolfAction0ProportionalSpeedGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBlueDemonWolfAction0ProportionalSpeedGain != retVal.BlueDemonWolfAction0ProportionalSpeedGain) {
 					retVal.BlueDemonWolfAction0ProportionalSpeedGain = loadedBlueDemonWolfAction0ProportionalSpeedGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Blue Demon Wolf Action 0 Proportional Speed Gain = " + loadedBlueDemonWolfAction0ProportionalSpeedGain);
@@ -1132,7 +1133,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("bdwa0ds", out v)) {
-				var loadedBlueDemonWolfAction0DurationSecs = float.Parse(v.N);
+				var loadedBlueDemonWolfAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBlueDemonWolfAction0DurationSecs != retVal.BlueDemonWolfAction0DurationSecs) {
 					retVal.BlueDemonWolfAction0DurationSecs = loadedBlueDemonWolfAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Blue Demon Wolf Action 0 Duration Secs = " + loadedBlueDemonWolfAction0DurationSecs);
@@ -1152,7 +1153,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("bdwa0cs", out v)) {
-				var loadedBlueDemonWolfAction0CooldownSecs = float.Parse(v.N);
+				var loadedBlueDemonWolfAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBlueDemonWolfAction0CooldownSecs != retVal.BlueDemonWolfAction0CooldownSecs) {
 					retVal.BlueDemonWolfAction0CooldownSecs = loadedBlueDemonWolfAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Blue Demon Wolf Action 0 Cooldown Secs = " + loadedBlueDemonWolfAction0CooldownSecs);
@@ -1163,7 +1164,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("dba0psg", out v)) {
-				var loadedDemonBatAction0ProportionalSpeedGain = float.Parse(v.N);
+				var loadedDemonBatAction0ProportionalSpeedGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDemonBatAction0ProportionalSpeedGain != retVal.DemonBatAction0ProportionalSpeedGain) {
 					retVal.DemonBatAction0ProportionalSpeedGain = loadedDemonBatAction0ProportionalSpeedGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Demon Bat Action 0 Proportional Speed Gain = " + loadedDemonBatAction0ProportionalSpeedGain);
@@ -1173,7 +1174,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("dba0ds", out v)) {
-				var loadedDemonBatAction0DurationSecs = float.Parse(v.N);
+				var loadedDemonBatAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDemonBatAction0DurationSecs != retVal.DemonBatAction0DurationSecs) {
 					retVal.DemonBatAction0DurationSecs = loadedDemonBatAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Demon Bat Action 0 Duration Secs = " + loadedDemonBatAction0DurationSecs);
@@ -1193,7 +1194,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("dba0cs", out v)) {
-				var loadedDemonBatAction0CooldownSecs = float.Parse(v.N);
+				var loadedDemonBatAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDemonBatAction0CooldownSecs != retVal.DemonBatAction0CooldownSecs) {
 					retVal.DemonBatAction0CooldownSecs = loadedDemonBatAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Demon Bat Action 0 Cooldown Secs = " + loadedDemonBatAction0CooldownSecs);
@@ -1204,7 +1205,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("ca0rag", out v)) {
-				var loadedCobraAction0ResistanceAbsoluteGain = float.Parse(v.N);
+				var loadedCobraAction0ResistanceAbsoluteGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedCobraAction0ResistanceAbsoluteGain != retVal.CobraAction0ResistanceAbsoluteGain) {
 					retVal.CobraAction0ResistanceAbsoluteGain = loadedCobraAction0ResistanceAbsoluteGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Cobra Action 0 Resistance Absolute Gain = " + loadedCobraAction0ResistanceAbsoluteGain);
@@ -1214,7 +1215,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ca0ds", out v)) {
-				var loadedCobraAction0DurationSecs = float.Parse(v.N);
+				var loadedCobraAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedCobraAction0DurationSecs != retVal.CobraAction0DurationSecs) {
 					retVal.CobraAction0DurationSecs = loadedCobraAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Cobra Action 0 Duration Secs = " + loadedCobraAction0DurationSecs);
@@ -1234,7 +1235,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ca0cs", out v)) {
-				var loadedCobraAction0CooldownSecs = float.Parse(v.N);
+				var loadedCobraAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedCobraAction0CooldownSecs != retVal.CobraAction0CooldownSecs) {
 					retVal.CobraAction0CooldownSecs = loadedCobraAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Cobra Action 0 Cooldown Secs = " + loadedCobraAction0CooldownSecs);
@@ -1245,7 +1246,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("kca0rag", out v)) {
-				var loadedKingCobraAction0ResistanceAbsoluteGain = float.Parse(v.N);
+				var loadedKingCobraAction0ResistanceAbsoluteGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedKingCobraAction0ResistanceAbsoluteGain != retVal.KingCobraAction0ResistanceAbsoluteGain) {
 					retVal.KingCobraAction0ResistanceAbsoluteGain = loadedKingCobraAction0ResistanceAbsoluteGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. King Cobra Action 0 Resistance Absolute Gain = " + loadedKingCobraAction0ResistanceAbsoluteGain);
@@ -1255,7 +1256,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("kca0ds", out v)) {
-				var loadedKingCobraAction0DurationSecs = float.Parse(v.N);
+				var loadedKingCobraAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedKingCobraAction0DurationSecs != retVal.KingCobraAction0DurationSecs) {
 					retVal.KingCobraAction0DurationSecs = loadedKingCobraAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. King Cobra Action 0 Duration Secs = " + loadedKingCobraAction0DurationSecs);
@@ -1275,7 +1276,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("kca0cs", out v)) {
-				var loadedKingCobraAction0CooldownSecs = float.Parse(v.N);
+				var loadedKingCobraAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedKingCobraAction0CooldownSecs != retVal.KingCobraAction0CooldownSecs) {
 					retVal.KingCobraAction0CooldownSecs = loadedKingCobraAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. King Cobra Action 0 Cooldown Secs = " + loadedKingCobraAction0CooldownSecs);
@@ -1285,7 +1286,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("kca0ar", out v)) {
-				var loadedKingCobraAction0AreaRadius = float.Parse(v.N);
+				var loadedKingCobraAction0AreaRadius = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedKingCobraAction0AreaRadius != retVal.KingCobraAction0AreaRadius) {
 					retVal.KingCobraAction0AreaRadius = loadedKingCobraAction0AreaRadius;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. King Cobra Action 0 Area Radius = " + loadedKingCobraAction0AreaRadius);
@@ -1296,7 +1297,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("osa0rag", out v)) {
-				var loadedOrcSlingerAction0ResistanceAbsoluteGain = float.Parse(v.N);
+				var loadedOrcSlingerAction0ResistanceAbsoluteGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcSlingerAction0ResistanceAbsoluteGain != retVal.OrcSlingerAction0ResistanceAbsoluteGain) {
 					retVal.OrcSlingerAction0ResistanceAbsoluteGain = loadedOrcSlingerAction0ResistanceAbsoluteGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Slinger Action 0 Resistance Absolute Gain = " + loadedOrcSlingerAction0ResistanceAbsoluteGain);
@@ -1306,7 +1307,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("osa0ds", out v)) {
-				var loadedOrcSlingerAction0DurationSecs = float.Parse(v.N);
+				var loadedOrcSlingerAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcSlingerAction0DurationSecs != retVal.OrcSlingerAction0DurationSecs) {
 					retVal.OrcSlingerAction0DurationSecs = loadedOrcSlingerAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Slinger Action 0 Duration Secs = " + loadedOrcSlingerAction0DurationSecs);
@@ -1326,7 +1327,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("osa0cs", out v)) {
-				var loadedOrcSlingerAction0CooldownSecs = float.Parse(v.N);
+				var loadedOrcSlingerAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcSlingerAction0CooldownSecs != retVal.OrcSlingerAction0CooldownSecs) {
 					retVal.OrcSlingerAction0CooldownSecs = loadedOrcSlingerAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Slinger Action 0 Cooldown Secs = " + loadedOrcSlingerAction0CooldownSecs);
@@ -1337,7 +1338,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("oca0rag", out v)) {
-				var loadedOrcChiefAction0ResistanceAbsoluteGain = float.Parse(v.N);
+				var loadedOrcChiefAction0ResistanceAbsoluteGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcChiefAction0ResistanceAbsoluteGain != retVal.OrcChiefAction0ResistanceAbsoluteGain) {
 					retVal.OrcChiefAction0ResistanceAbsoluteGain = loadedOrcChiefAction0ResistanceAbsoluteGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Chief Action 0 Resistance Absolute Gain = " + loadedOrcChiefAction0ResistanceAbsoluteGain);
@@ -1347,7 +1348,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("oca0ds", out v)) {
-				var loadedOrcChiefAction0DurationSecs = float.Parse(v.N);
+				var loadedOrcChiefAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcChiefAction0DurationSecs != retVal.OrcChiefAction0DurationSecs) {
 					retVal.OrcChiefAction0DurationSecs = loadedOrcChiefAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Chief Action 0 Duration Secs = " + loadedOrcChiefAction0DurationSecs);
@@ -1367,7 +1368,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("oca0cs", out v)) {
-				var loadedOrcChiefAction0CooldownSecs = float.Parse(v.N);
+				var loadedOrcChiefAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcChiefAction0CooldownSecs != retVal.OrcChiefAction0CooldownSecs) {
 					retVal.OrcChiefAction0CooldownSecs = loadedOrcChiefAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Chief Action 0 Cooldown Secs = " + loadedOrcChiefAction0CooldownSecs);
@@ -1377,7 +1378,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("oca0ar", out v)) {
-				var loadedOrcChiefAction0AreaRadius = float.Parse(v.N);
+				var loadedOrcChiefAction0AreaRadius = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedOrcChiefAction0AreaRadius != retVal.OrcChiefAction0AreaRadius) {
 					retVal.OrcChiefAction0AreaRadius = loadedOrcChiefAction0AreaRadius;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Orc Chief Action 0 Area Radius = " + loadedOrcChiefAction0AreaRadius);
@@ -1388,7 +1389,7 @@ namespace GarvaNo {
 
 
 			if (itemDictionary.TryGetValue("hdba0psg", out v)) {
-				var loadedHugeDemonBatAction0ProportionalSpeedGain = float.Parse(v.N);
+				var loadedHugeDemonBatAction0ProportionalSpeedGain = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeDemonBatAction0ProportionalSpeedGain != retVal.HugeDemonBatAction0ProportionalSpeedGain) {
 					retVal.HugeDemonBatAction0ProportionalSpeedGain = loadedHugeDemonBatAction0ProportionalSpeedGain;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Demon Bat Action 0 Proportional Speed Gain = " + loadedHugeDemonBatAction0ProportionalSpeedGain);
@@ -1398,7 +1399,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hdba0ds", out v)) {
-				var loadedHugeDemonBatAction0DurationSecs = float.Parse(v.N);
+				var loadedHugeDemonBatAction0DurationSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeDemonBatAction0DurationSecs != retVal.HugeDemonBatAction0DurationSecs) {
 					retVal.HugeDemonBatAction0DurationSecs = loadedHugeDemonBatAction0DurationSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Demon Bat Action 0 Duration Secs = " + loadedHugeDemonBatAction0DurationSecs);
@@ -1418,7 +1419,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hdba0cs", out v)) {
-				var loadedHugeDemonBatAction0CooldownSecs = float.Parse(v.N);
+				var loadedHugeDemonBatAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeDemonBatAction0CooldownSecs != retVal.HugeDemonBatAction0CooldownSecs) {
 					retVal.HugeDemonBatAction0CooldownSecs = loadedHugeDemonBatAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Demon Bat Action 0 Cooldown Secs = " + loadedHugeDemonBatAction0CooldownSecs);
@@ -1428,7 +1429,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("hdba0ar", out v)) {
-				var loadedHugeDemonBatAction0AreaRadius = float.Parse(v.N);
+				var loadedHugeDemonBatAction0AreaRadius = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedHugeDemonBatAction0AreaRadius != retVal.HugeDemonBatAction0AreaRadius) {
 					retVal.HugeDemonBatAction0AreaRadius = loadedHugeDemonBatAction0AreaRadius;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Huge Demon Bat Action 0 Area Radius = " + loadedHugeDemonBatAction0AreaRadius);
@@ -1459,7 +1460,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ssa0cs", out v)) {
-				var loadedSmallSpiderAction0CooldownSecs = float.Parse(v.N);
+				var loadedSmallSpiderAction0CooldownSecs = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedSmallSpiderAction0CooldownSecs != retVal.SmallSpiderAction0CooldownSecs) {
 					retVal.SmallSpiderAction0CooldownSecs = loadedSmallSpiderAction0CooldownSecs;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Small Spider Action 0 Cooldown Secs = " + loadedSmallSpiderAction0CooldownSecs);
@@ -1469,7 +1470,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("gcmcte", out v)) {
-				var loadedGreenCrystalMineChanceToExplore = float.Parse(v.N);
+				var loadedGreenCrystalMineChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedGreenCrystalMineChanceToExplore != retVal.GreenCrystalMineChanceToExplore) {
 					retVal.GreenCrystalMineChanceToExplore = loadedGreenCrystalMineChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Green Crystal Mine Chance To Explore = " + loadedGreenCrystalMineChanceToExplore);
@@ -1479,7 +1480,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("rcmcte", out v)) {
-				var loadedRedCrystalMineChanceToExplore = float.Parse(v.N);
+				var loadedRedCrystalMineChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedRedCrystalMineChanceToExplore != retVal.RedCrystalMineChanceToExplore) {
 					retVal.RedCrystalMineChanceToExplore = loadedRedCrystalMineChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Red Crystal Mine Chance To Explore = " + loadedRedCrystalMineChanceToExplore);
@@ -1489,7 +1490,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("bcmcte", out v)) {
-				var loadedBlueCrystalMineChanceToExplore = float.Parse(v.N);
+				var loadedBlueCrystalMineChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedBlueCrystalMineChanceToExplore != retVal.BlueCrystalMineChanceToExplore) {
 					retVal.BlueCrystalMineChanceToExplore = loadedBlueCrystalMineChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Blue Crystal Mine Chance To Explore = " + loadedBlueCrystalMineChanceToExplore);
@@ -1499,7 +1500,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ltcte", out v)) {
-				var loadedLostTempleChanceToExplore = float.Parse(v.N);
+				var loadedLostTempleChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedLostTempleChanceToExplore != retVal.LostTempleChanceToExplore) {
 					retVal.LostTempleChanceToExplore = loadedLostTempleChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Lost Temple Chance To Explore = " + loadedLostTempleChanceToExplore);
@@ -1509,7 +1510,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("accte", out v)) {
-				var loadedAbandonedCampChanceToExplore = float.Parse(v.N);
+				var loadedAbandonedCampChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedAbandonedCampChanceToExplore != retVal.AbandonedCampChanceToExplore) {
 					retVal.AbandonedCampChanceToExplore = loadedAbandonedCampChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Abandoned Camp Chance To Explore = " + loadedAbandonedCampChanceToExplore);
@@ -1519,7 +1520,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("tccte", out v)) {
-				var loadedTreasureChestChanceToExplore = float.Parse(v.N);
+				var loadedTreasureChestChanceToExplore = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedTreasureChestChanceToExplore != retVal.TreasureChestChanceToExplore) {
 					retVal.TreasureChestChanceToExplore = loadedTreasureChestChanceToExplore;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Treasure Chest Chance To Explore = " + loadedTreasureChestChanceToExplore);
@@ -1529,7 +1530,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("ltdirm", out v)) {
-				var loadedLostTempleDefenseInstantRewardMultiplier = float.Parse(v.N);
+				var loadedLostTempleDefenseInstantRewardMultiplier = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedLostTempleDefenseInstantRewardMultiplier != retVal.LostTempleDefenseInstantRewardMultiplier) {
 					retVal.LostTempleDefenseInstantRewardMultiplier = loadedLostTempleDefenseInstantRewardMultiplier;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Lost Temple Defense Instant Reward Multiplier = " + loadedLostTempleDefenseInstantRewardMultiplier);
@@ -1539,7 +1540,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("acdirm", out v)) {
-				var loadedAbandonedCampDefenseInstantRewardMultiplier = float.Parse(v.N);
+				var loadedAbandonedCampDefenseInstantRewardMultiplier = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedAbandonedCampDefenseInstantRewardMultiplier != retVal.AbandonedCampDefenseInstantRewardMultiplier) {
 					retVal.AbandonedCampDefenseInstantRewardMultiplier = loadedAbandonedCampDefenseInstantRewardMultiplier;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Abandoned Camp Defense Instant Reward Multiplier = " + loadedAbandonedCampDefenseInstantRewardMultiplier);
@@ -1549,7 +1550,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("tcdirm", out v)) {
-				var loadedTreasureChestDefenseInstantRewardMultiplier = float.Parse(v.N);
+				var loadedTreasureChestDefenseInstantRewardMultiplier = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedTreasureChestDefenseInstantRewardMultiplier != retVal.TreasureChestDefenseInstantRewardMultiplier) {
 					retVal.TreasureChestDefenseInstantRewardMultiplier = loadedTreasureChestDefenseInstantRewardMultiplier;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Treasure Chest Defense Instant Reward Multiplier = " + loadedTreasureChestDefenseInstantRewardMultiplier);
@@ -1579,7 +1580,7 @@ namespace GarvaNo {
 			}
 
 			if (itemDictionary.TryGetValue("dircvp", out v)) {
-				var loadedDefenseInstantRewardCrystalsVariationPerc = float.Parse(v.N);
+				var loadedDefenseInstantRewardCrystalsVariationPerc = float.Parse(v.N, CultureInfo.InvariantCulture);
 				if (loadedDefenseInstantRewardCrystalsVariationPerc != retVal.DefenseInstantRewardCrystalsVariationPerc) {
 					retVal.DefenseInstantRewardCrystalsVariationPerc = loadedDefenseInstantRewardCrystalsVariationPerc;
 					Debug1.Log("AppConfig value different that the default was loaded from AWS. Defense Instant Reward Crystals Variation Perc = " + loadedDefenseInstantRewardCrystalsVariationPerc);

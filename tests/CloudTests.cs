@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -45,12 +46,15 @@ namespace GarvaNo.Tests
         public void AppConfigDefaultsAreSavedAndAChangedValueLoadsBack()
         {
             var key = new Dictionary<string, AttributeValue> { { "id", new AttributeValue { N = "1" } } };
-            string defaultValue = new AppConfig().TowerPauseAfterMovedSecs.ToString();
-            AWSDA.SaveAppConfigDefaultsInAWS();
-            RunUntilLogged("Save App Config Defaults In AWS was OK");
-            SetAttribute("AppConfig", key, "tpams", "123.5");
+            string defaultValue = new AppConfig().TowerPauseAfterMovedSecs.ToString(CultureInfo.InvariantCulture);
+            // A device whose locale writes decimals with a comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
+                AWSDA.SaveAppConfigDefaultsInAWS();
+                RunUntilLogged("Save App Config Defaults In AWS was OK");
+                SetAttribute("AppConfig", key, "tpams", "123.5");
                 AppConfig loaded = null;
                 DataAccess.LoadAppConfig(null, obj => loaded = (AppConfig)obj);
                 TestGame.RunFramesUntil(() => loaded != null);
@@ -61,6 +65,7 @@ namespace GarvaNo.Tests
             }
             finally
             {
+                Thread.CurrentThread.CurrentCulture = culture;
                 SetAttribute("AppConfig", key, "tpams", defaultValue);
             }
         }
