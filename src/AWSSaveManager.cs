@@ -147,13 +147,14 @@ namespace GarvaNo
                 if (key.StartsWith("Attack"))
                 {
                     var attackRow = LocalDiskDA.LoadAttackFromLocalDiskKey(key);
-                    // If the record is gone from disk nothing is sent and the in-progress flag is
-                    // left unset, so the item is tried again on a later update.
+                    // If the record is gone from disk nothing is sent and the item backs off as a
+                    // failed save does, so that later items get their turn.
                     if (attackRow != null)
                     {
                         AWSDA.AWSSaveInProgress = true;
                         AWSDA.SaveAttack(attackRow, onSaveFailed, onSaveSuccess);
                     }
+                    else onSaveFailed(new Exception("Not found on local disk"));
                 }
                 else if (key.StartsWith("Player"))
                 {
@@ -163,6 +164,7 @@ namespace GarvaNo
                         AWSDA.AWSSaveInProgress = true;
                         AWSDA.SavePlayer(playerRow, onSaveFailed, onSaveSuccess);
                     }
+                    else onSaveFailed(new Exception("Not found on local disk"));
                 }
                 else if (key.StartsWith("Realm"))
                 {
@@ -172,10 +174,12 @@ namespace GarvaNo
                         AWSDA.AWSSaveInProgress = true;
                         AWSDA.SaveRealm(realmRow, onSaveFailed, onSaveSuccess);
                     }
+                    else onSaveFailed(new Exception("Not found on local disk"));
                 }
                 else
                 {
                     Debug1.Log("Unknown key " + key);
+                    onSaveFailed(new Exception("Unknown key"));
                 }
             }
             catch (Exception ex)

@@ -84,8 +84,7 @@ namespace GarvaNo
         {
             get
             {
-                // Uses <=, so buying stays open at level 50 and the count can reach 51.
-                return this.CurrentLevel <= this.MaxLevel;
+                return this.CurrentLevel < this.MaxLevel;
             }
         }
 

@@ -87,8 +87,7 @@ namespace GarvaNo
         {
             get
             {
-                // Uses <=, so buying stays open at level 10 and lives can reach 11.
-                return this.CurrentLevel <= this.MaxLevel;
+                return this.CurrentLevel < this.MaxLevel;
             }
         }
 

@@ -53,10 +53,9 @@ namespace GarvaNo
             {
                 return Cache.TowersRoot;
             }
-            // Clouds resolve to the towers root.
             if (folderName == Folders.FOLDER_CLOUDS)
             {
-                return Cache.TowersRoot;
+                return Cache.CloudsRoot;
             }
             // Any name outside the list above throws.
             throw new UnityException("Unknown folder");

@@ -38,9 +38,9 @@ namespace GarvaNo
         }
 
         /// <summary>
-        /// Logs only. Averages divide by c, so a grid with no cell at or above
-        /// MIN_TOWER_POSITION_COVERAGE throws DivideByZeroException here. Crucial and Important
-        /// averages always divide by the fixed counts, even when fewer places qualify.
+        /// Logs only. With no cell at or above MIN_TOWER_POSITION_COVERAGE the average of useful
+        /// places is 0. Crucial and Important averages always divide by the fixed counts, even
+        /// when fewer places qualify.
         /// </summary>
         private static void ComputeStatistics(ushort[] result)
         {
@@ -62,7 +62,7 @@ namespace GarvaNo
                     if (i < Important) sum3 += result[i];
                 }
             }
-            Debug1.Log($"UsefulPlaces: {c} \nTotal Area Coverage Of Useful Places: {sum1} \nTotal Area Coverage For Crucial({Crucial}) Places: {sum2} \nTotal Area Coverage For Important({Important}) Places: {sum3} \nAvg Area Coverage Of Useful Places: {sum1 / c} \nAvg Area Coverage For Crucial({Crucial}) Places: {sum2 / Crucial} \nAvg Area Coverage For Important({Important}) Places: {sum3 / Important}");
+            Debug1.Log($"UsefulPlaces: {c} \nTotal Area Coverage Of Useful Places: {sum1} \nTotal Area Coverage For Crucial({Crucial}) Places: {sum2} \nTotal Area Coverage For Important({Important}) Places: {sum3} \nAvg Area Coverage Of Useful Places: {(c == 0 ? 0 : sum1 / c)} \nAvg Area Coverage For Crucial({Crucial}) Places: {sum2 / Crucial} \nAvg Area Coverage For Important({Important}) Places: {sum3 / Important}");
         }
 
         /// <summary>
@@ -95,8 +95,7 @@ namespace GarvaNo
                 if (emptyline)
                 {
                     minX = x + 1;
-                    // Clamping keeps minX a valid index when every row is empty. The max scan can
-                    // then end below it, which gives a zero or negative length at allocation.
+                    // Clamping keeps minX a valid index when every row is empty.
                     if (minX > lenX - 1) minX = lenX - 1;
                 }
                 else break;
@@ -116,7 +115,7 @@ namespace GarvaNo
                 if (emptyline)
                 {
                     maxX = x - 1;
-                    if (maxX < 0) maxX = 0;
+                    if (maxX < minX) maxX = minX;
                 }
                 else break;
             }
@@ -156,7 +155,7 @@ namespace GarvaNo
                 if (emptyline)
                 {
                     maxZ = z - 1;
-                    if (maxZ < 0) maxZ = 0;
+                    if (maxZ < minZ) maxZ = minZ;
                 }
                 else break;
             }
@@ -303,11 +302,10 @@ namespace GarvaNo
                     for (int i = 0; i < pathCount; i++)
                     {
                         // Only the first path is built into the scene and spline. Any later path's
-                        // points are not consumed here, so the object reading that follows would
-                        // misalign.
+                        // points are read past, so the object reading that follows stays aligned.
+                        int pathPointsCount = binaryReader.ReadInt32();
                         if (i == 0)
                         {
-                            int pathPointsCount = binaryReader.ReadInt32();
 
                             Cache.Instance.PathArray = new Vector2[pathPointsCount];
 
@@ -323,6 +321,7 @@ namespace GarvaNo
 
                             Cache.Instance.LTSpline = PathUtils.InitPathFollower(Cache.Path1.transform, out Cache.Instance.PathTotalStraightDistance);
                         }
+                        else binaryReader.ReadBytes(pathPointsCount * 8);
                     }
                     // Each remaining block is one root group written by SaveObjects, so reading
                     // stops exactly at the end of the stream.

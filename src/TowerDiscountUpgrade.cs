@@ -84,7 +84,7 @@ namespace GarvaNo
             {
                 // Needs the tower to be at least level 1, so a discount cannot be bought for a
                 // tower that has no level.
-                return CurrentLevel <= MaxLevel && Player.Current.GetTowerLevel(TowerTypeId) > 0;
+                return CurrentLevel < MaxLevel && Player.Current.GetTowerLevel(TowerTypeId) > 0;
             }
         }
 

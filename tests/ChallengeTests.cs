@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace GarvaNo.Tests
@@ -94,6 +96,48 @@ namespace GarvaNo.Tests
             calib = player.GetPlayerRealmAttackCalib(tooWeak);
             Assert.Empty(calib.PlayerAvailMonsters);
             Assert.False(calib.PlayerCanAttackRealm);
+        }
+
+        [Fact]
+        public void RealmTemplateWithTwoPathsAndNoUsefulTowerPlaceLoadsAsTheDefenceLoadsIt()
+        {
+            TestGame.FreshWithPlayer();
+            TestGame.BlankMainScene();
+            string dir = Path.Combine(Path.GetTempPath(), "garvano-tests", Guid.NewGuid().ToString("N"));
+            string templates = Path.Combine(dir, "Assets", "Resources", "RealmTemplates");
+            Directory.CreateDirectory(templates);
+            using (MemoryStream ms = new MemoryStream())
+            using (BinaryWriter bw = new BinaryWriter(ms))
+            {
+                // Bounds 0 to 6 on both axes, a 3 by 3 grid, and a camera path of one point.
+                bw.Write(0f); bw.Write(6f); bw.Write(0f); bw.Write(6f);
+                bw.Write((ushort)1); bw.Write(1f); bw.Write(40f); bw.Write(-3f);
+                // No cell reaches the coverage of a useful tower place.
+                for (int i = 0; i < 9; i++) bw.Write((ushort)(RealmTemplate.MIN_TOWER_POSITION_COVERAGE - 1));
+                // Two enemy paths, and then no group of objects.
+                bw.Write(2);
+                bw.Write(4);
+                for (int i = 0; i < 4; i++) { bw.Write(i * 2f); bw.Write(1f); }
+                bw.Write(2);
+                for (int i = 0; i < 2; i++) { bw.Write(1f); bw.Write(i * 2f); }
+                File.WriteAllText(Path.Combine(templates, "Two Paths.txt"), Convert.ToBase64String(ms.ToArray()));
+            }
+            string currentDirectory = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                RealmTemplate template = new RealmTemplate { RealmTemplateName = "Two Paths" };
+
+                Assert.True(RealmSerialization.LoadRealmTemplate(template, true));
+
+                Assert.Equal(new Vector3(1f, 40f, -3f), template.CameraPath[0]);
+                Assert.Equal(new[] { new Vector2(0f, 1f), new Vector2(2f, 1f), new Vector2(4f, 1f), new Vector2(6f, 1f) }, Cache.Instance.PathArray);
+                Assert.All(template.BestTowerPositions, coverage => Assert.Equal(0, coverage));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = currentDirectory;
+            }
         }
     }
 }

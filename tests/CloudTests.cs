@@ -270,11 +270,13 @@ namespace GarvaNo.Tests
             PointGameAt(DEAD_ENDPOINT);
             try
             {
+                // An item whose local record is gone backs off too, and does not hold up the others.
+                AWSSaveManager.EnsureSaveToAWS(AttackKey(attacked, now.AddMinutes(-3)));
                 // An item whose back-off has already grown past an hour.
                 AWSSaveManager.EnsureSaveToAWS(new EnsureSaveItem { Key = dropped, NextRetryUtc = DateTime.MinValue, NextPostponeMins = 61 });
                 DataAccess.SaveAttack(NewAttack(attacked, now.AddMinutes(-1), 10));
                 DataAccess.SaveAttack(NewAttack(attacked, now.AddMinutes(-2), 20));
-                TestGame.RunFramesUntil(() => Logged(" AWS error").Count == 2);
+                TestGame.RunFramesUntil(() => Logged(" AWS error").Count == 3);
                 RunFrames(100);
                 // Each was tried once: the first then waits out its back-off.
                 Assert.Single(Logged("Save " + retried + " AWS error"));

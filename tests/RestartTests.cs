@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,7 +23,7 @@ namespace GarvaNo.Tests
             Application.logMessageReceivedThreaded += onLog;
             try
             {
-                BlankMainScene();
+                TestGame.BlankMainScene();
                 // UI.Start links the buttons' listeners.
                 EngineLoop.RunFrame();
 
@@ -59,38 +58,6 @@ namespace GarvaNo.Tests
             {
                 Application.logMessageReceivedThreaded -= onLog;
             }
-        }
-
-        /// <summary>
-        /// The Main scene in its plainest form: Cache with every slot a blank object (a GameObject
-        /// slot a blank UI button, Image and Button, as UI reads most of them as buttons or UI
-        /// objects), the engine beside it and UI; besides, what the path reads: the effects'
-        /// AudioSource, the tower shop's layout group and the main camera with its CameraControl.
-        /// </summary>
-        private static void BlankMainScene()
-        {
-            GameObject main = new GameObject("Main");
-            Cache cache = main.AddComponent<Cache>();
-            main.AddComponent<GameRealmEngine>();
-            main.AddComponent<UI>();
-            MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent");
-            foreach (FieldInfo field in typeof(Cache).GetFields())
-            {
-                if (field.FieldType == typeof(GameObject))
-                {
-                    GameObject blank = new GameObject(field.Name);
-                    blank.AddComponent<Image>();
-                    field.SetValue(cache, blank.AddComponent<Button>().gameObject);
-                }
-                else if (typeof(Component).IsAssignableFrom(field.FieldType))
-                {
-                    field.SetValue(cache, addComponent.MakeGenericMethod(field.FieldType).Invoke(new GameObject(field.Name), null));
-                }
-            }
-            cache.effectsAudioSourceGameObject.AddComponent<AudioSource>();
-            new GameObject("TowerShopPanel").AddComponent<HorizontalLayoutGroup>().transform.SetParent(cache.towerShop.transform);
-            // Made after UI, whose Start turns the camera off before the camera's own Start.
-            new GameObject("MainCamera").AddComponent<Camera>().gameObject.AddComponent<CameraControl>();
         }
     }
 }

@@ -81,20 +81,20 @@ namespace GarvaNo.Tests
             player.MGLevel = ushort.MaxValue;
             Assert.False(Find<MgLevelUpgrade>().Available);
 
-            // The MG costs 50 gold: the discount goes up to 25, bought while at most 25.
+            // The MG costs 50 gold: the discount goes up to 25, and is no longer bought there.
             MgDiscountUpgrade discount = Find<MgDiscountUpgrade>();
             Assert.Equal(25, discount.MaxLevel);
-            player.MGDiscount = 25;
+            player.MGDiscount = 24;
             Assert.True(discount.Available);
-            player.MGDiscount = 26;
+            player.MGDiscount = 25;
             Assert.False(discount.Available);
             Assert.Equal("Discount\nMaximum discount reached", discount.Description);
 
-            player.AdditionalGoldPerc = 50;
+            player.AdditionalGoldPerc = 49;
             Assert.True(Find<AdditionalGoldPerUpgrade>().Available);
-            player.AdditionalGoldPerc = 51;
+            player.AdditionalGoldPerc = 50;
             Assert.False(Find<AdditionalGoldPerUpgrade>().Available);
-            player.AdditionalLives = 11;
+            player.AdditionalLives = 10;
             Assert.False(Find<AdditionalLivesUpgrade>().Available);
         }
 
