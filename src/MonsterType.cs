@@ -95,7 +95,7 @@ namespace GarvaNo
       get
       {
         float frac = MonsterPower / 250f;
-        int integer = (int)Math.Ceiling(frac);
+        int integer = (int)Math.Floor(frac);
         var remainingFrac = frac - integer;
         // Uses UnityEngine.Random, so repeated reads can differ.
         var rand = UnityEngine.Random.Range(0f, 1f);

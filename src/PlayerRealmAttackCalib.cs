@@ -49,7 +49,7 @@ namespace GarvaNo
         //      recalculated each time the player opens the 'realm info'
         public uint CalculateMinManaToPlunderCrystals(float quantity)
         {
-            // With no calibrated waves the value stays at uint.MaxValue before rounding.
+            // With no calibrated waves the value stays at uint.MaxValue, which the rounding keeps.
             uint previousMinMana = uint.MaxValue;
             foreach (Wave waveItem in this.WavesCalibratedForRealmAttack)
             {
@@ -66,7 +66,7 @@ namespace GarvaNo
             }
 
             // round up to the next 10
-            previousMinMana = (uint)(Mathf.CeilToInt((float)previousMinMana / 10f) * 10);
+            previousMinMana = (uint)Math.Min(uint.MaxValue, Mathf.CeilToInt((float)previousMinMana / 10f) * 10L);
             return previousMinMana;
         }
 

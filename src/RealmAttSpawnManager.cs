@@ -53,8 +53,8 @@ namespace GarvaNo
             int spawnIndex = 0;
             while (this.spawnState == SpawnStateEnum.Started)
             {
-                // While no attack challenge is set the loop does not yield, so it spins within a
-                // single step until one appears or StopSpawning is called.
+                // While no attack challenge is set the loop waits a frame at a time until one
+                // appears or StopSpawning is called.
                 if (Player.Current.CurrentRealmAttCha != null)
                 {
                     // An empty queue is not the end: the loop waits a frame at a time for the
@@ -97,10 +97,11 @@ namespace GarvaNo
                     yield return monster.SecsAfterMonsterSpawn;
                     continue;
                 }
+                yield return null;
             }
 
             // SPAWNING OVER
-            Player.Current.CurrentRealmAttCha.SecsAfterLastMonsterSpawn = null;
+            if (Player.Current.CurrentRealmAttCha != null) Player.Current.CurrentRealmAttCha.SecsAfterLastMonsterSpawn = null;
             // Reached only after StopSpawning; the last-spawn delay is cleared so nothing shows a
             // pending spawn.
             yield return null;

@@ -172,14 +172,14 @@ namespace GarvaNo
         }
 
         /// <summary>
-        /// Tower count is the defense gold divided by the MG tower cost. Expected coverage sums the
+        /// Tower count is the whole MG towers that the defense gold buys. Expected coverage sums the
         /// best tower positions for that many towers; towers beyond the array add nothing.
         /// </summary>
         public static Wave GetCalibratedWave(MonsterType monsterType, ushort diffLevel, float defenseGold, ushort[] bestTowerPositions, out uint expectedAreaCoverage)
         {
             expectedAreaCoverage = 0;
             // Adding 0.01 guards against gold that is a hair below an exact multiple of the cost.
-            int towerCount = Mathf.RoundToInt((defenseGold + 0.01f) / BalanceParams.MG_TOWER_TYPE.Cost);
+            int towerCount = Mathf.FloorToInt((defenseGold + 0.01f) / BalanceParams.MG_TOWER_TYPE.Cost);
             for (int k = 0; k < towerCount; k++)
             {
                 if (k < bestTowerPositions.Length)

@@ -75,10 +75,11 @@ namespace GarvaNo
                             if (Vector2.Distance(new Vector2(placerPosition.x, placerPosition.z), new Vector2(batX, batZ)) <= ROAD_POINT_RADIUS)
                             {
                                 // Maps world -250..250 to alphamap index 0..511. For example, 0
-                                // maps to round(255.5) = 256. Points outside that range fall off
-                                // the array.
+                                // maps to round(255.5) = 256. Points outside that range are off
+                                // the terrain and skipped.
                                 int x = (int)Mathf.Round(((batX + 250f)) * 511 / 500);
                                 int y = (int)Mathf.Round(((batZ + 250f)) * 511 / 500);
+                                if (x < 0 || y < 0 || y >= alphas.GetLength(0) || x >= alphas.GetLength(1)) continue;
 
                                 // The alphamap array is indexed [row (z), column (x), layer].
                                 alphas[y, x, 0] = 0;

@@ -134,6 +134,9 @@ namespace GarvaNo.Tests
                 ushort[] bestPositions = new ushort[] { 100, 200, 400 };
                 Wave wave = RealmCalibration.GetCalibratedWave(BigSpider, 1, 100f, bestPositions, out coverage);
                 Assert.Equal(300u, coverage);
+                // Gold short of two towers buys one.
+                RealmCalibration.GetCalibratedWave(BigSpider, 1, 99f, bestPositions, out coverage);
+                Assert.Equal(100u, coverage);
                 // At most one monster above level 1 becomes a full wave one level lower.
                 AssertWave(BigSpider, 2, BigSpider.MaxMonstersInWave, wave);
                 AssertWave(BigSpider, 3, 5, RealmCalibration.GetCalibratedWave(BigSpider, 1, 376));

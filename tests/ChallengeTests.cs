@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +98,8 @@ namespace GarvaNo.Tests
             calib = player.GetPlayerRealmAttackCalib(tooWeak);
             Assert.Empty(calib.PlayerAvailMonsters);
             Assert.False(calib.PlayerCanAttackRealm);
+            // With no calibrated wave no mana is enough.
+            Assert.Equal(uint.MaxValue, calib.CalculateMinManaToPlunderCrystals(100));
         }
 
         [Fact]
@@ -138,6 +142,58 @@ namespace GarvaNo.Tests
             {
                 Environment.CurrentDirectory = currentDirectory;
             }
+        }
+
+        [Fact]
+        public void AMonsterPlundersTheWholeCrystalsOfItsPowerAndTheFractionByChance()
+        {
+            TestGame.Fresh();
+            // A demon bat's power of 378 is 1.512 crystals: 1, or 2 about half the time.
+            int[] plundered = Enumerable.Range(0, 200).Select(i => BalanceParams.MONSTER_TYPE_DEMON_BAT.CrystalsItCanPlunder).ToArray();
+            Assert.Equal(new[] { 1, 2 }, plundered.Distinct().OrderBy(c => c));
+        }
+
+        [Fact]
+        public void AttackSpawningWaitsAFrameAtATimeForTheAttackAndStopsWithoutOne()
+        {
+            TestGame.FreshWithPlayer();
+            RealmAttSpawnManager manager = new RealmAttSpawnManager(null);
+            IEnumerator loop = manager.Loop();
+
+            // No attack challenge is set: the step ends, to be run again next frame.
+            Task<bool> step = Task.Run(() => loop.MoveNext());
+            Assert.True(step.Wait(5000), "the spawn loop does not yield without an attack");
+            Assert.True(step.Result);
+            Assert.True(manager.IsDuringSpawn);
+
+            manager.StopSpawning();
+            Assert.True(loop.MoveNext());
+            Assert.True(manager.SpawnCompleted);
+            Assert.False(loop.MoveNext());
+        }
+
+        [Fact]
+        public void ARoadAtTheTerrainsBorderIsPaintedUpToIt()
+        {
+            TestGame.Fresh();
+            TerrainData terrainData = new TerrainData();
+            new GameObject("Terrain").AddComponent<Terrain>().terrainData = terrainData;
+            TerrainUtils.ResetTerrain();
+            GameObject road = new GameObject("Road");
+            foreach (float x in new[] { 240f, 248f })
+            {
+                GameObject point = new GameObject("RoadPoint");
+                point.transform.SetParent(road.transform);
+                point.transform.position = new Vector3(x, 0f, 0f);
+            }
+
+            TerrainUtils.DrawRoads(new[] { road });
+
+            float[,,] alphas = terrainData.GetAlphamaps(0, 0, terrainData.alphamapWidth, terrainData.alphamapHeight);
+            // World x 250 is the last column; z 0 is row 256.
+            Assert.Equal(1f, alphas[256, 511, 1]);
+            Assert.Equal(0f, alphas[256, 511, 0]);
+            Assert.Equal(1f, alphas[256, 100, 0]);
         }
     }
 }
