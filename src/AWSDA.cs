@@ -1933,7 +1933,7 @@ namespace GarvaNo {
 		        sign = "<";
 		    }
 
-		    bool forwardSearch = UnityEngine.Random.Range(0f, 1f) < 0.5f;
+		    bool forwardSearch = sign == ">";
 			string rsk = GuidUtils.GuidToString(Guid.NewGuid());
 			var queryRequest = new QueryRequest {
 			    TableName = "Realms",

@@ -158,7 +158,7 @@ namespace GarvaNo
                     time90PercReached = Time.time;
                 }
 
-                percent += (Time.time - time90PercReached);
+                if (time90PercReached != -1f) percent += (Time.time - time90PercReached);
 
                 if (percent > 100f)
                 {

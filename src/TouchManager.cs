@@ -100,14 +100,14 @@ namespace GarvaNo
                             && handledTouches.Count() == 1)
                         {
                             // A drag starts only if the touch began near the selected tower. The
-                            // start event fires on every moved frame, not only the first one.
+                            // start event fires on the first moved frame only.
                             if (handledTouch.mightBeDrag)
                             {
-                                handledTouch.isDrag = true;
-                                if (OnDragStart != null)
+                                if (OnDragStart != null && !handledTouch.isDrag)
                                 {
                                     OnDragStart();
                                 }
+                                handledTouch.isDrag = true;
                                 if (OnDragMove != null)
                                 {
                                     OnDragMove(ct.position);
@@ -145,6 +145,7 @@ namespace GarvaNo
                     }
                     else if (ct.phase == TouchPhase.Canceled)
                     {
+                        if (handledTouch.isDrag && OnDragEnd != null) OnDragEnd();
                         removeCurrentHt = true;
                     }
                 }

@@ -113,6 +113,8 @@ namespace GarvaNo
                 Tower tower = towerGo.GetComponent<Tower>();
                 tower.SetRealmEngine(Cache.GameRealmEngine);
                 // Restored towers skip confirmation and start working at once.
+                tower.NeedsConfirmation = false;
+                tower.IsInGoodPosition = true;
                 tower.Resume();
                 return towerBase;
             }

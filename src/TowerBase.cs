@@ -247,9 +247,10 @@ namespace GarvaNo
 
             // Create the tower pending resume indication circle and countdown objects.
             GameObject towerPendingResumeCircleGameObject = new GameObject("TowerPendingResumeCircle");
-            // Sibling of the level circle, not its child, so its fill does not cover the level
-            // text's hierarchy.
+            // Sibling of the level circle, not its child, and drawn before it, so its fill does not
+            // cover the level text's hierarchy.
             towerPendingResumeCircleGameObject.transform.parent = Cache.TowerLevelsPanel.transform;
+            towerPendingResumeCircleGameObject.transform.SetAsFirstSibling();
             towerPendingResumeCircle = towerPendingResumeCircleGameObject.AddComponent<Image>();
 
             towerPendingResumeCircle.rectTransform.anchorMin = Vector2.zero;    // anchor point should be the same across all resolutions, hence setting to zero.
