@@ -110,7 +110,7 @@ namespace GarvaNo
         private void Touch_OnMove(Vector2 deltaMove)
         {
             //Move the camera based on the touch movement
-            float sensitivity = mainCamera.fieldOfView / moveSensitivityFactor * (960f / Screen.width)*(960f / Screen.width) * (960f / Screen.width);
+            float sensitivity = mainCamera.fieldOfView / moveSensitivityFactor * (ResCache.referenceWidth / Screen.width)*(ResCache.referenceWidth / Screen.width) * (ResCache.referenceWidth / Screen.width);
             float x = -deltaMove.x * sensitivity;
             float z = -deltaMove.y * sensitivity;
 
@@ -156,7 +156,7 @@ namespace GarvaNo
             float previousFOV = this.mainCamera.fieldOfView;
             float newFOV = previousFOV;
 
-            newFOV += deltaMagnitude * fovChangeSpeed * (960f / Screen.width);
+            newFOV += deltaMagnitude * fovChangeSpeed * (ResCache.referenceWidth / Screen.width);
             // Clamped to 10..45, so a zoom already at a limit gives no change and the body below
             // is skipped.
             newFOV = Mathf.Clamp(newFOV, minFOV, maxFOV);
@@ -172,8 +172,8 @@ namespace GarvaNo
                 {
                     Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2);
 
-                    float xx = (zoomCenter.x - centre.x) * zoomMoveFactor * (960f / Screen.width);
-                    float zz = (zoomCenter.y - centre.y) * zoomMoveFactor * (960f / Screen.width);
+                    float xx = (zoomCenter.x - centre.x) * zoomMoveFactor * (ResCache.referenceWidth / Screen.width);
+                    float zz = (zoomCenter.y - centre.y) * zoomMoveFactor * (ResCache.referenceWidth / Screen.width);
 
                     mainCamera.transform.position += new Vector3(xx, 0, zz);
 

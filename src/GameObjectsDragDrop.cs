@@ -81,7 +81,7 @@ namespace GarvaNo
                     // Buttons grow as the view zooms in and scale with screen width; at FOV 37 and
                     // 960 wide they are 30 pixels and placed 55 pixels up and to each side.
                     float FOVStandardNormalized = (37 / Cache.MainCamera.fieldOfView); //37 is standard
-                    float SIZE_FACTOR = (float)Screen.width / 960f;
+                    float SIZE_FACTOR = Screen.width / ResCache.referenceWidth;
 
                     Vector3 towerTransformPosition = UI.SelectedTowerBase.transform.position;
                     // Projects a point 3 units above the tower base so the buttons sit over the

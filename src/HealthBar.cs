@@ -101,8 +101,8 @@ namespace GarvaNo
             {
                 // The medium size uses float arithmetic, so it keeps fractional pixels, unlike the
                 // other sizes.
-                var wRelScreen = 30f * Screen.width / 960f;
-                var hRelScreen = 3f * Screen.width / 960f;
+                var wRelScreen = 30f * Screen.width / ResCache.referenceWidth;
+                var hRelScreen = 3f * Screen.width / ResCache.referenceWidth;
 
                 this.hbWidth = wRelScreen;
                 this.hbHeight = hRelScreen;

@@ -27,7 +27,7 @@ namespace GarvaNo
             managerGO.AddComponent<AWSSaveManager>();
             DontDestroyOnLoad(managerGO);
 
-            GameObjectUtils.ResizeGO(this.canvas.gameObject, Screen.width / 960f);
+            GameObjectUtils.ResizeGO(this.canvas.gameObject, Screen.width / ResCache.referenceWidth);
 
             AWSInit.InitIfNeeded();
             LoadAppConfig();

@@ -92,7 +92,7 @@ namespace GarvaNo
                     float cameraScreenChange = 37f / Cache.MainCamera.fieldOfView;
                     // Scales overlays with the screen width relative to 960 pixels, so 1920 wide
                     // doubles them.
-                    float screenSizeFactor = Screen.width / 960f;
+                    float screenSizeFactor = Screen.width / ResCache.referenceWidth;
 
 
                     // Display the circle.

@@ -75,14 +75,14 @@ namespace GarvaNo
         private static UnityEngine.Color BUTTON_ENABLED_COLOR = new UnityEngine.Color(1f, 1f, 1f, 1.0f);
         private static UnityEngine.Color BUTTON_DISABLED_COLOR = new UnityEngine.Color(0.7f, 0.7f, 0.7f, 1.0f);
 
-        public static float MON_ITEM_SPACING = 10f * UnityEngine.Screen.width / 960f;
-        public static float MON_MENU_PADDING_LEFT_RIGHT = 10f * UnityEngine.Screen.width / 960f;
-        public static float MON_ITEM_PADDING_UP_DOWN = 10f * UnityEngine.Screen.width / 960f;
+        public static float MON_ITEM_SPACING = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
+        public static float MON_MENU_PADDING_LEFT_RIGHT = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
+        public static float MON_ITEM_PADDING_UP_DOWN = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
         public static int MON_NUMBER_OF_MONSTERS_PER_ROW = 3;
 
-        public static float TW_ITEM_SPACING = 10f * UnityEngine.Screen.width / 960f;
-        public static float TW_MENU_PADDING_LEFT_RIGHT = 10f * UnityEngine.Screen.width / 960f;
-        public static float TW_ITEM_PADDING_UP_DOWN = 10f * UnityEngine.Screen.width / 960f;
+        public static float TW_ITEM_SPACING = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
+        public static float TW_MENU_PADDING_LEFT_RIGHT = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
+        public static float TW_ITEM_PADDING_UP_DOWN = 10f * UnityEngine.Screen.width / ResCache.referenceWidth;
         public static int TW_NUMBER_OF_TOWERS_PER_ROW = 3;
 
         public static float TOWER_SHOP_ITEM_HEIGHT = 120f;
@@ -145,7 +145,7 @@ namespace GarvaNo
             {
                 transform.SetAsFirstSibling();
             }
-            GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+            GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
             AttackQueueListItem attackQueueListItem = transform.gameObject.AddComponent<AttackQueueListItem>();
             attackQueueListItem.Wave = waveToAdd;
@@ -186,7 +186,7 @@ namespace GarvaNo
 
                 RectTransform rectT = UnityEngine.Object.Instantiate<RectTransform>(ResCache.ConnectionErrorDialog);
                 connectionErrorDialog = rectT.gameObject;
-                GameObjectUtils.ResizeGO(connectionErrorDialog, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                GameObjectUtils.ResizeGO(connectionErrorDialog, UnityEngine.Screen.width / ResCache.referenceWidth);
 
                 // Cache.Instance is null in the intro scene, so there the first Canvas found is
                 // used as parent.
@@ -919,7 +919,7 @@ namespace GarvaNo
             // per row need 3 rows.
             int numberOfRows = Mathf.CeilToInt(((float)inventoryList.Length) / this.INV_ITEMS_PER_ROW);
 
-            float invBigPanelWidth = 640 * UnityEngine.Screen.width / 960f; // base width = 960 in the editor
+            float invBigPanelWidth = 640 * UnityEngine.Screen.width / ResCache.referenceWidth;
             // Five cells share a 640-unit panel, scaled to the screen, with six margins between
             // and around them. At a width of 960 that gives (640 - 60) / 5 = 116 per cell.
             float itemDimension = ((invBigPanelWidth - ((this.INV_ITEMS_PER_ROW + 1) * this.INV_MARGIN)) / this.INV_ITEMS_PER_ROW);
@@ -929,13 +929,13 @@ namespace GarvaNo
                 0, 
                 // max will ensure scrolling will work 
                 Mathf.Max(itemDimension * numberOfRows + this.INV_MARGIN * (numberOfRows + 1),
-                    UnityEngine.Screen.height - 40 * UnityEngine.Screen.width / 960f)); // base width = 960 in the editor
+                    UnityEngine.Screen.height - 40 * UnityEngine.Screen.width / ResCache.referenceWidth));
 
             GridLayoutGroup gridLayoutGroup = Cache.INV_BigPanel.GetComponent<GridLayoutGroup>();
             gridLayoutGroup.cellSize = new Vector2(itemDimension, itemDimension);
             gridLayoutGroup.spacing = new Vector2(
-                10 * UnityEngine.Screen.width / 960f, 
-                10 * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                10 * UnityEngine.Screen.width / ResCache.referenceWidth, 
+                10 * UnityEngine.Screen.width / ResCache.referenceWidth);
 
             GameObjectUtils.CleanChildren(Cache.INV_BigPanel.gameObject);
 
@@ -943,7 +943,7 @@ namespace GarvaNo
             {
                 RectTransform transform = UnityEngine.Object.Instantiate<RectTransform>(ResCache.InventoryItemUI);
                 transform.SetParent(Cache.INV_BigPanel.transform);
-                GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
                 Image itemImage = transform.GetChild(0).GetComponent<Image>();
                 if (inventoryList[i].InventoryItemType.IconSprite != null)
@@ -983,24 +983,24 @@ namespace GarvaNo
             ShowBlackPanel(1f, true);
 
             RectTransform rectT = UnityEngine.Object.Instantiate<RectTransform>(ResCache.MaintenanceDialog);
-            GameObject maintenaceDialog = rectT.gameObject;
-            GameObjectUtils.ResizeGO(maintenaceDialog, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+            GameObject maintenanceDialog = rectT.gameObject;
+            GameObjectUtils.ResizeGO(maintenanceDialog, UnityEngine.Screen.width / ResCache.referenceWidth);
 
             if (Cache.Instance != null) // main scene
             {
-                maintenaceDialog.transform.parent = Cache.UICanvas.transform;
+                maintenanceDialog.transform.parent = Cache.UICanvas.transform;
             }
             else // intro scene
             {
-                maintenaceDialog.transform.parent = GameObject.FindObjectOfType<Canvas>().transform;
+                maintenanceDialog.transform.parent = GameObject.FindObjectOfType<Canvas>().transform;
             }
 
-            maintenaceDialog.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+            maintenanceDialog.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 
-            maintenaceDialog.GetComponentInChildren<Button>().onClick.AddListener(QuitApplication);
+            maintenanceDialog.GetComponentInChildren<Button>().onClick.AddListener(QuitApplication);
 
-            maintenaceDialog.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = title;
-            maintenaceDialog.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = message;
+            maintenanceDialog.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = title;
+            maintenanceDialog.transform.GetChild(1).transform.GetChild(0).GetComponent<Text>().text = message;
         }
 
         private static void QuitApplication()
@@ -1046,20 +1046,20 @@ namespace GarvaNo
             // The strip is at least one screen wide. Otherwise it is the item widths plus the gaps
             // on both sides of every item. For example, 8 items at a width of 960 give 8 × 98.87 +
             // 9 × 5 ≈ 836, so the screen width of 960 is used.
-            float dyn = Mathf.Max(
+            float stripWidth = Mathf.Max(
                 UnityEngine.Screen.width, 
-                (MONSTER_SHOP_ITEM_WIDTH * numberOfMonsters * UnityEngine.Screen.width / 960f) // base width = 960 in the editor
-                    + (MONSTER_SHOP_ITEM_SPACING * (numberOfMonsters + 1) * UnityEngine.Screen.width / 960f)); // base width = 960 in the editor
+                (MONSTER_SHOP_ITEM_WIDTH * numberOfMonsters * UnityEngine.Screen.width / ResCache.referenceWidth)
+                    + (MONSTER_SHOP_ITEM_SPACING * (numberOfMonsters + 1) * UnityEngine.Screen.width / ResCache.referenceWidth));
 
             Cache.MonsterShopPanel.GetComponent<RectTransform>().sizeDelta
-                = new Vector2(dyn, (400 * UnityEngine.Screen.width / 960f)); // base width = 960 in the editor
+                = new Vector2(stripWidth, (400 * UnityEngine.Screen.width / ResCache.referenceWidth));
         }
 
         private static void AddMonsterShopItem(Wave wave)
         {
             RectTransform monsterShopItemTransform = UnityEngine.Object.Instantiate<RectTransform>(ResCache.MonsterShopItemUI);
             monsterShopItemTransform.SetParent(Cache.MonsterShopPanel.transform);
-            GameObjectUtils.ResizeGO(monsterShopItemTransform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+            GameObjectUtils.ResizeGO(monsterShopItemTransform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
             Image image = monsterShopItemTransform.gameObject.GetComponent<Image>();
             image.sprite = wave.MonsterType.SpriteNoFrame;
@@ -1120,7 +1120,7 @@ namespace GarvaNo
             // The shop starts one item height plus two spacings below its anchor and springs up to
             // zero.
             rect.anchoredPosition = new Vector2(0, -(MONSTER_SHOP_ITEM_HEIGHT + 2 * MONSTER_SHOP_ITEM_SPACING)
-                * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                * UnityEngine.Screen.width / ResCache.referenceWidth);
             Vector2 endPos = new Vector2(0, 0);
             LeanTween.move(rect, endPos, 0.25f).setEase(LeanTweenType.easeOutBack);
         }
@@ -1130,7 +1130,7 @@ namespace GarvaNo
             RectTransform rect = (RectTransform)Cache.MonsterShop.transform;
 
             Vector2 endPos = new Vector2(0, -(MONSTER_SHOP_ITEM_HEIGHT + 2 * MONSTER_SHOP_ITEM_SPACING)
-                * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                * UnityEngine.Screen.width / ResCache.referenceWidth);
             LeanTween.move(rect, endPos, 0.25f).setEase(LeanTweenType.easeOutCubic);
 
             // The object is deactivated right away, so the slide-out tween does not play out
@@ -1347,14 +1347,14 @@ namespace GarvaNo
 
             int numberOfRealms = realms.Count;
 
-            float invBigPanelWidth = UnityEngine.Screen.width;
-            float itemWidth = invBigPanelWidth - (2 * this.MR_MARGIN);
+            float bigPanelWidth = UnityEngine.Screen.width;
+            float itemWidth = bigPanelWidth - (2 * this.MR_MARGIN);
 
             // The height fits one scaled row per realm plus a margin above each row and one below
             // the last.
             Cache.MR_BigPanel.sizeDelta = new Vector2(
-                invBigPanelWidth, 
-                MR_ITEM_HEIGHT * UnityEngine.Screen.width / 960f * numberOfRealms + this.MR_MARGIN * (numberOfRealms + 1)); // base width = 960 in the editor
+                bigPanelWidth, 
+                MR_ITEM_HEIGHT * UnityEngine.Screen.width / ResCache.referenceWidth * numberOfRealms + this.MR_MARGIN * (numberOfRealms + 1));
 
             GameObjectUtils.CleanChildren(Cache.MR_BigPanel.gameObject);
 
@@ -1364,8 +1364,8 @@ namespace GarvaNo
 
                 RectTransform transform = UnityEngine.Object.Instantiate<RectTransform>(ResCache.MyRealmsItemUI);
                 transform.SetParent(Cache.MR_BigPanel.transform);
-                GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
-                transform.sizeDelta = new Vector2(itemWidth, MR_ITEM_HEIGHT * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
+                transform.sizeDelta = new Vector2(itemWidth, MR_ITEM_HEIGHT * UnityEngine.Screen.width / ResCache.referenceWidth);
 
                 RefreshRealmInfo(transform.gameObject, realm);
 
@@ -1395,11 +1395,11 @@ namespace GarvaNo
             Image productionIcon = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "ProductionIconRes").GetComponent<Image>();
             productionIcon.sprite = buildingInfo.RewardPerHour.InventoryItemType.IconSprite;
 
-            Text pluderedText = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "PlunderedText").GetComponent<Text>();
-            pluderedText.text = String.Format("{0:#,##0}", buildingInfo.PlunderedSinceLastCollect.Quantity);
+            Text plunderedText = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "PlunderedText").GetComponent<Text>();
+            plunderedText.text = String.Format("{0:#,##0}", buildingInfo.PlunderedSinceLastCollect.Quantity);
 
-            Image pluderedIcon = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "PlunderedIconRes").GetComponent<Image>();
-            pluderedIcon.sprite = buildingInfo.PlunderedSinceLastCollect.InventoryItemType.IconSprite;
+            Image plunderedIcon = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "PlunderedIconRes").GetComponent<Image>();
+            plunderedIcon.sprite = buildingInfo.PlunderedSinceLastCollect.InventoryItemType.IconSprite;
 
             Text QuantityLeftText = GameObjectUtils.GetChildByName(myRealmsItemUI.gameObject, "QuantityLeftText").GetComponent<Text>();
             QuantityLeftText.text = String.Format("{0:#,##0}", buildingInfo.RemainingQuantity.Quantity);
@@ -1443,7 +1443,7 @@ namespace GarvaNo
                 RectTransform rectTransform = UnityEngine.Object.Instantiate<RectTransform>(ResCache.SpecialMonsterActionUI);
                 rectTransform.SetParent(Cache.SpecialMonsterActionsList.transform);
                 rectTransform.SetAsFirstSibling();
-                GameObjectUtils.ResizeGO(rectTransform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                GameObjectUtils.ResizeGO(rectTransform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
                 SpecialMonsterActionButton specialMonsterActionButton = rectTransform.GetComponent<SpecialMonsterActionButton>();
 
@@ -1659,8 +1659,8 @@ namespace GarvaNo
 
                     RectTransform transform = UnityEngine.Object.Instantiate<RectTransform>(ResCache.UpgradeItemUI);
                     transform.SetParent(Cache.TW_UpgradesPanel.transform);
-                    GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
-                    transform.sizeDelta = new Vector2(itemWidth, UP_ITEM_HEIGHT * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                    GameObjectUtils.ResizeGO(transform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
+                    transform.sizeDelta = new Vector2(itemWidth, UP_ITEM_HEIGHT * UnityEngine.Screen.width / ResCache.referenceWidth);
 
                     Text descriptionText = transform.GetChild(0).GetComponent<Text>();
                     descriptionText.text = upgrade.Description;
@@ -1716,7 +1716,7 @@ namespace GarvaNo
                     // all of them plus one margin more than the item count.
                     Cache.TW_UpgradesPanel.sizeDelta = new Vector2(
                         Cache.TW_UpgradesPanel.sizeDelta.x,
-                        (UP_ITEM_HEIGHT * UnityEngine.Screen.width / 960f * numberOfUpgrades) + (this.UP_MARGIN * (1 + numberOfUpgrades)));
+                        (UP_ITEM_HEIGHT * UnityEngine.Screen.width / ResCache.referenceWidth * numberOfUpgrades) + (this.UP_MARGIN * (1 + numberOfUpgrades)));
                 }
             }
         }
@@ -1744,7 +1744,7 @@ namespace GarvaNo
                 layoutElement.minWidth = TOWER_SHOP_ITEM_WIDTH;
                 layoutElement.preferredWidth = TOWER_SHOP_ITEM_WIDTH;
 
-                GameObjectUtils.ResizeGO(towerShopItemTransform.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                GameObjectUtils.ResizeGO(towerShopItemTransform.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
                 Text costText = GameObjectUtils.GetChildByName(towerShopItemTransform.gameObject, "Cost").GetComponent<Text>();
                 costText.text = String.Format("{0:#,##0}", towerOptions[i].Cost);
@@ -1768,17 +1768,17 @@ namespace GarvaNo
 
             // The strip is at least one screen wide. Otherwise it is the item widths plus the gaps
             // between items plus the padding on both sides, all scaled from the 960 base.
-            float dyn = Mathf.Max(
+            float stripWidth = Mathf.Max(
                 UnityEngine.Screen.width,
-                (TOWER_SHOP_ITEM_WIDTH * towerOptions.Length * UnityEngine.Screen.width / 960f) // base width = 960 in the editor
-                    + (TOWER_SHOP_ITEM_SPACING * (towerOptions.Length - 1) * UnityEngine.Screen.width / 960f) // base width = 960 in the editor
-                    + (TOWER_SHOP_MENU_PADDING_LEFT_RIGHT * 2F * UnityEngine.Screen.width / 960f)); // base width = 960 in the editor
+                (TOWER_SHOP_ITEM_WIDTH * towerOptions.Length * UnityEngine.Screen.width / ResCache.referenceWidth)
+                    + (TOWER_SHOP_ITEM_SPACING * (towerOptions.Length - 1) * UnityEngine.Screen.width / ResCache.referenceWidth)
+                    + (TOWER_SHOP_MENU_PADDING_LEFT_RIGHT * 2F * UnityEngine.Screen.width / ResCache.referenceWidth));
 
 
             Cache.TowerShop.GetComponent<RectTransform>().sizeDelta
-                = new Vector2(0, (TOWER_SHOP_ITEM_HEIGHT + (2F * TOWER_SHOP_ITEM_PADDING_UP_DOWN)) * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                = new Vector2(0, (TOWER_SHOP_ITEM_HEIGHT + (2F * TOWER_SHOP_ITEM_PADDING_UP_DOWN)) * UnityEngine.Screen.width / ResCache.referenceWidth);
             Cache.ShopMenuPanel.GetComponent<RectTransform>().sizeDelta
-                = new Vector2(dyn, TOWER_SHOP_ITEM_HEIGHT * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                = new Vector2(stripWidth, TOWER_SHOP_ITEM_HEIGHT * UnityEngine.Screen.width / ResCache.referenceWidth);
         }
 
         public static TowerOption[] GetTowerOptions()
@@ -1818,9 +1818,7 @@ namespace GarvaNo
             if (Player.Current.CurrentRealmDefCha.Gold >= towerOption.Cost)
             {
                 Cache.EffectsAudioSource.Play();
-                TowerBase selectedTowerBaseLocal = Tower.CreateTowerInGameRealm(towerOption);
-
-                SelectedTowerBase = selectedTowerBaseLocal;
+                SelectedTowerBase = Tower.CreateTowerInGameRealm(towerOption);
 
                 Cache.ConfirmTowerButton.gameObject.SetActive(true);
                 Cache.CancelTowerButton.gameObject.SetActive(true);
@@ -1838,7 +1836,7 @@ namespace GarvaNo
             Cache.TowerShop.SetActive(true);
             RectTransform rect = (RectTransform)Cache.TowerShop.transform;
             rect.anchoredPosition = new Vector2(0, -(TOWER_SHOP_ITEM_HEIGHT + (2F * TOWER_SHOP_ITEM_PADDING_UP_DOWN))
-                        * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                        * UnityEngine.Screen.width / ResCache.referenceWidth);
             Vector2 endPos = new Vector2(0, 0);
             LeanTween.move(rect, endPos, 0.25f).setEase(LeanTweenType.easeOutBack);
         }
@@ -1848,7 +1846,7 @@ namespace GarvaNo
             RectTransform rect = (RectTransform)Cache.TowerShop.transform;
 
             Vector2 endPos = new Vector2(0, -(TOWER_SHOP_ITEM_HEIGHT + (2F * TOWER_SHOP_ITEM_PADDING_UP_DOWN))
-                        * UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+                        * UnityEngine.Screen.width / ResCache.referenceWidth);
             LeanTween.move(rect, endPos, 0.25f).setEase(LeanTweenType.easeOutCubic);
 
             Cache.TowerShop.SetActive(false);
@@ -2175,7 +2173,7 @@ namespace GarvaNo
 
                 // Tower info button
                 RectTransform towerInfoButtonTransform = (RectTransform)Cache.TowerInfoButton.transform;
-                Vector2 endPos = new Vector2(10f * UnityEngine.Screen.width / 960f, // base width = 960 in the editor
+                Vector2 endPos = new Vector2(10f * UnityEngine.Screen.width / ResCache.referenceWidth,
                     towerInfoButtonTransform.position.y);
                 LeanTween.move(towerInfoButtonTransform, endPos, 0.25f).setEase(LeanTweenType.easeOutBack);
 
@@ -2191,7 +2189,7 @@ namespace GarvaNo
 
                 // Tower info button
                 RectTransform towerInfoButtonTransform = (RectTransform)Cache.TowerInfoButton.transform;
-                Vector2 endPos = new Vector2(-80f * UnityEngine.Screen.width / 960f, // base width = 960 in the editor
+                Vector2 endPos = new Vector2(-80f * UnityEngine.Screen.width / ResCache.referenceWidth,
                     towerInfoButtonTransform.position.y);
                 LeanTween.move(towerInfoButtonTransform, endPos, 0.25f).setEase(LeanTweenType.easeOutCubic);
             }
@@ -2746,7 +2744,7 @@ namespace GarvaNo
 
             // The whole canvas is scaled once from the 960-unit editor width. Item prefabs created
             // later are scaled the same way one by one.
-            GameObjectUtils.ResizeGO(Cache.UICanvas.gameObject, UnityEngine.Screen.width / 960f); // base width = 960 in the editor
+            GameObjectUtils.ResizeGO(Cache.UICanvas.gameObject, UnityEngine.Screen.width / ResCache.referenceWidth);
 
             Cache.MMP_ShowLog.SetActive(Constants.DEBUG_SHOW_BUTTON_FOR_LOG == true);
             Cache.MMP_AddHours.SetActive(Constants.DEBUG_ADD_5_HOURS == true);
@@ -2955,10 +2953,10 @@ namespace GarvaNo
                     // checks use the new interval and limits.
                     AppConfig.SetInstance(obj as AppConfig);
 
-                    // Despite the name, this holds the running app's version. Application.version
-                    // must be a dotted numeric string for System.Version to parse it.
-                    Version minAllowedAppVersion = new Version(Application.version);
-                    if (minAllowedAppVersion < AppConfig.Instance.MinAllowedAppVersion)
+                    // Application.version must be a dotted numeric string for System.Version to
+                    // parse it.
+                    Version appVersion = new Version(Application.version);
+                    if (appVersion < AppConfig.Instance.MinAllowedAppVersion)
                     {
                         checkAppVersion = false;
                         UI.ShowMaintenaceDialog("Upgrade required", "Please upgrade the game to the latest version to continue.");
@@ -3083,27 +3081,27 @@ namespace GarvaNo
                     this.lastAvailableResources = availableResources;
                 }
 
-                int seconfsLeft = Player.Current.CurrentRealmAttCha.SecondsLeft;
-                if (seconfsLeft != lastAttackSecsLeft)
+                int secondsLeft = Player.Current.CurrentRealmAttCha.SecondsLeft;
+                if (secondsLeft != lastAttackSecsLeft)
                 {
                     string secsLeftString;
                     // Texts for times under 180 seconds are built once and cached per second, so
                     // the frequent countdown builds no new strings.
-                    if (seconfsLeft < SECS_LEFT_ARRAY_SIZE)
+                    if (secondsLeft < SECS_LEFT_ARRAY_SIZE)
                     {
-                        secsLeftString = secsLeftArray[seconfsLeft];
+                        secsLeftString = secsLeftArray[secondsLeft];
                         if (secsLeftString == null)
                         {
-                            secsLeftString = FormatSecondsLeft(seconfsLeft);
-                            secsLeftArray[seconfsLeft] = secsLeftString;
+                            secsLeftString = FormatSecondsLeft(secondsLeft);
+                            secsLeftArray[secondsLeft] = secsLeftString;
                         }
                     }
                     else
                     {
-                        secsLeftString = secsLeftString = FormatSecondsLeft(seconfsLeft);
+                        secsLeftString = FormatSecondsLeft(secondsLeft);
                     }
                     Cache.AttackTimeLeftText.text = secsLeftString;
-                    this.lastAttackSecsLeft = seconfsLeft;
+                    this.lastAttackSecsLeft = secondsLeft;
                 }
             }
         }
