@@ -30,7 +30,7 @@ namespace GarvaNo {
                             InventoryItemType = INVENTORY_TYPE_GREEN_CRYSTAL,
                             Quantity = AppConfig.Instance.MineResPerHourA * level + AppConfig.Instance.MineResPerHourB
                         },
-                        Resource = ResCache.CrystalMineGrenResource,
+                        Resource = ResCache.CrystalMineGreenResource,
                         IconSprite = ResCache.GreenCrystalsMineSprite,
                         ChanceToExplore = AppConfig.Instance.GreenCrystalMineChanceToExplore,
                         DefenseInstantRewardMultiplier = 1.0f
@@ -131,18 +131,18 @@ namespace GarvaNo {
             }
         }
 
-        private static BuildingType[] buildingType;
+        private static BuildingType[] buildingTypes;
 
         public static BuildingType[] BuildingTypes {
             get {
-                if (buildingType == null) {
+                if (buildingTypes == null) {
                     // Order matters: BuildingsChanceToExploreDistribution is indexed in the same
                     // order.
-                    buildingType = new BuildingType[] {
+                    buildingTypes = new BuildingType[] {
                         BuildingTypeGreenCrystalMine, BuildingTypeRedCrystalMine, BuildingTypeBlueCrystalMine, BuildingTypeLostTemple, BuildingTypeAbandonedCamp, BuildingTypeTreasureChest
                     };
                 }
-                return buildingType;
+                return buildingTypes;
             }
         }
 
@@ -957,7 +957,7 @@ namespace GarvaNo {
             // The new monster is placed far out at x = −2000 until it is positioned on the path.
             monster.transform.position = new Vector3(-2000, 0, 0);
             if (isSpecial) {
-                var specialAura = (GameObject)UnityEngine.Object.Instantiate(ResCache.SpecialAuraResource);
+                var specialAura = UnityEngine.Object.Instantiate(ResCache.SpecialAuraResource);
                 // The parent is set before localPosition and localScale so that those values are
                 // relative to the monster.
                 specialAura.transform.parent = monster.transform;

@@ -54,25 +54,25 @@ namespace GarvaNo
             StringBuilder sb = new StringBuilder();
             // Activation is allowed once the quantity reaches the required amount; extra shards
             // count too.
-            bool tooSole = (Quantity >= towerShardInventoryItemType.RequiredToActivateTower);
+            bool enoughShards = (Quantity >= towerShardInventoryItemType.RequiredToActivateTower);
             TowerLevelUpgrade towerLevelUpgrade = TowerLevelUpgrade.GetTowerLevelUpgrade(towerShardInventoryItemType.TowerTypeId);
             if (towerLevelUpgrade != null)
             {
                 sb.AppendLine(towerLevelUpgrade.TowerType.Description);
-                sb.Append(tooSole ? "<color=black>" : "<color=maroon>");
-                sb.AppendLine(tooSole ? "Enough shards for tower activation" : "More shards are needed for tower activation");
+                sb.Append(enoughShards ? "<color=black>" : "<color=maroon>");
+                sb.AppendLine(enoughShards ? "Enough shards for tower activation" : "More shards are needed for tower activation");
                 sb.AppendLine("</color>");
             }
             ans.LongDescriptionRtf = sb.ToString();
             ans.ShowAction = true;
             ans.ActionName = "Activate Tower";
-            if (tooSole)
+            if (enoughShards)
             {
                 ans.EnableAction = true;
                 ans.Action = () =>
                 {
                     // The result of Pay is not checked; the tower level is raised regardless.
-                    bool spendOk = Player.Current.Pay(this);
+                    Player.Current.Pay(this);
                     Player.Current.IncreaseTowerLevel(towerShardInventoryItemType.TowerTypeId, 1);
                     UI.Instance.SelectedInventoryItem = null;
                     UI.Instance.RefreshInventory();
@@ -96,7 +96,7 @@ namespace GarvaNo
                 Quantity, monsterShardInventoryItemType.RequiredToActivateMonster,
                 Quantity == 1.0f ? InventoryItemType.Name : InventoryItemType.NamePlural);
             StringBuilder sb = new StringBuilder();
-            bool tooSole = (Quantity >= monsterShardInventoryItemType.RequiredToActivateMonster);
+            bool enoughShards = (Quantity >= monsterShardInventoryItemType.RequiredToActivateMonster);
             // The monster stats shown come from the current player's view of that monster.
             MonsterInfoForPlayer mifp = monsterShardInventoryItemType.MonsterType.GetMonsterInfoForPlayer(Player.Current);
             sb.Append("HP: ");
@@ -111,18 +111,18 @@ namespace GarvaNo
             sb.Append("Power: ");
             sb.Append(mifp.ActionDescription);
             sb.AppendLine();
-            sb.Append(tooSole ? "<color=black>" : "<color=maroon>");
-            sb.AppendLine(tooSole ? "Enough shards for monster activation" : "More shards are needed for monster activation");
+            sb.Append(enoughShards ? "<color=black>" : "<color=maroon>");
+            sb.AppendLine(enoughShards ? "Enough shards for monster activation" : "More shards are needed for monster activation");
             sb.AppendLine("</color>");
             ans.LongDescriptionRtf = sb.ToString();
             ans.ShowAction = true;
             ans.ActionName = "Activate Monster";
-            if (tooSole)
+            if (enoughShards)
             {
                 ans.EnableAction = true;
                 ans.Action = () =>
                 {
-                    bool spendOk = Player.Current.Pay(this);
+                    Player.Current.Pay(this);
                     MonsterType monsterType = BalanceParams.MonsterTypeDict[monsterShardInventoryItemType.MonsterTypeId];
                     // Activation grants the experience matching the monster's UI level 1, cast to
                     // ushort.
@@ -218,7 +218,7 @@ namespace GarvaNo
         }
 
         /// <summary>Gets a formated display of the Quantity</summary>
-        public string QuantityFormated
+        public string QuantityFormatted
         {
             get
             {

@@ -46,11 +46,11 @@ namespace GarvaNo
                 // here.
                 if (appVersion < AppConfig.Instance.MinAllowedAppVersion)
                 {
-                    UI.ShowMaintenaceDialog("Upgrade required", "Please upgrade the game to the latest version to continue.");
+                    UI.ShowMaintenanceDialog("Upgrade required", "Please upgrade the game to the latest version to continue.");
                 }
                 else if (!string.IsNullOrEmpty(AppConfig.Instance.StopMessage.Trim()))
                 {
-                    UI.ShowMaintenaceDialog("Maintenance", AppConfig.Instance.StopMessage.Trim());
+                    UI.ShowMaintenanceDialog("Maintenance", AppConfig.Instance.StopMessage.Trim());
                 }
                 else
                 {

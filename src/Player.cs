@@ -204,13 +204,13 @@ namespace GarvaNo
             {
                 // Only crystals add to Score, rounded to the nearest whole number. For example, 10
                 // crystals with a contribution of 0.5 add 5.
-                Score += (uint)Mathf.RoundToInt((float)inventoryItem.Quantity * AppConfig.Instance.ScoreCrystalsContribution);
+                Score += (uint)Mathf.RoundToInt(inventoryItem.Quantity * AppConfig.Instance.ScoreCrystalsContribution);
             }
             // UI.Instance is checked because items can be added before the UI exists, such as
             // while a profile is loading.
             if (inventoryItem.InventoryItemType.Id == BalanceParams.INVENTORY_TYPE_GREEN_CRYSTAL.Id && UI.Instance != null)
             {
-                UI.Instance.UpdateChalangeButtons();
+                UI.Instance.UpdateChallengeButtons();
             }
         }
         public bool CanPay(InventoryItem toPay)
@@ -269,7 +269,7 @@ namespace GarvaNo
                 }
                 if (inventoryItem.InventoryItemType.Id == BalanceParams.INVENTORY_TYPE_GREEN_CRYSTAL.Id)
                 {
-                    UI.Instance.UpdateChalangeButtons();
+                    UI.Instance.UpdateChallengeButtons();
                 }
             }
         }
@@ -583,7 +583,7 @@ namespace GarvaNo
             // Each realm's collect time is shifted by the same amount, so building collection
             // stays consistent with challenge resets.
             foreach (Realm realm in Realms) realm.Building.LastCollectUtc = realm.Building.LastCollectUtc.AddHours(-hours);
-            UI.Instance.UpdateChalangeButtons();
+            UI.Instance.UpdateChallengeButtons();
         }
 
         public void LoadNextRealmDefCha()

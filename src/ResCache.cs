@@ -43,17 +43,17 @@ namespace GarvaNo
         }
         private GameObject crystalMineBlueResource;
 
-        public static GameObject CrystalMineGrenResource
+        public static GameObject CrystalMineGreenResource
         {
             get
             {
-                if (Instance.crystalMineGrenResource == null) 
-                    Instance.crystalMineGrenResource = (GameObject)Resources.Load("Special/CrystalMine_Green");
+                if (Instance.crystalMineGreenResource == null) 
+                    Instance.crystalMineGreenResource = (GameObject)Resources.Load("Special/CrystalMine_Green");
 
-                return Instance.crystalMineGrenResource;
+                return Instance.crystalMineGreenResource;
             }
         }
-        private GameObject crystalMineGrenResource;
+        private GameObject crystalMineGreenResource;
 
         public static GameObject CrystalMineRedResource
         {
@@ -614,7 +614,7 @@ namespace GarvaNo
             junk = InvulnerableResource;
             junk = HealParticles;
             junk = CrystalMineBlueResource;
-            junk = CrystalMineGrenResource;
+            junk = CrystalMineGreenResource;
             junk = CrystalMineRedResource;
             junk = LostTempleResource;
             junk = AbandonedCampResource;
@@ -932,7 +932,7 @@ namespace GarvaNo
             get
             {
                 if (Instance.inventoryItemUI == null)
-                    Instance.inventoryItemUI = Resources.Load<RectTransform>("UI/InventoryItemUI"); ;
+                    Instance.inventoryItemUI = Resources.Load<RectTransform>("UI/InventoryItemUI");
 
                 return Instance.inventoryItemUI;
             }

@@ -126,7 +126,7 @@ namespace GarvaNo
             GameObject tower = GameObject.Instantiate(towerType.Resource());
             if (towerBase != null)
             {
-                tower.transform.parent = towerBase.GetParentTranformForTower();
+                tower.transform.parent = towerBase.GetParentTransformForTower();
             }
             tower.transform.localScale = Vector3.one;
             tower.transform.localPosition = Vector3.zero;
@@ -544,7 +544,7 @@ namespace GarvaNo
         {
             var towerPos = transformCached.position;
             // A path point counts when it is within tower range.
-            var xODistance = Range;
+            var maxDistance = Range;
 
             Vector3 towerGroundPos = new Vector3(towerPos.x, 0f, towerPos.z);
 
@@ -555,7 +555,7 @@ namespace GarvaNo
                 Vector3 pathPointPos = path.transform.GetChild(i).position;
                 float distance = Vector3.Distance(towerGroundPos, pathPointPos);
 
-                if (distance <= xODistance)
+                if (distance <= maxDistance)
                 {
                   
                     return new Vector3(pathPointPos.x, y, pathPointPos.z);

@@ -53,7 +53,7 @@ namespace GarvaNo
         /// <summary>
         /// Returns the Transform to be used as the parent of a new instance of Tower.
         /// </summary>
-        public Transform GetParentTranformForTower() {
+        public Transform GetParentTransformForTower() {
             // Assumes the first child is the mount point; a tower base with no children throws
             // here.
             return gameObject.transform.GetChild(0).transform;

@@ -610,7 +610,7 @@ namespace GarvaNo
 
             // The challenge cost is charged once the realm is already set up, whether or not the
             // player could pay. The returned flag is not used here.
-            bool costHadEnoughCrystals = Player.Current.Pay(Player.Current.CostOfNextAttackChal);
+            Player.Current.Pay(Player.Current.CostOfNextAttackChal);
 
             // Every attack advances both the challenge index, which drives the cost, and the
             // resource id. The resource id cycles 1, 2, 3, 1, and so on.
@@ -623,7 +623,7 @@ namespace GarvaNo
             // The player is saved right away, so closing the app cannot undo the spent challenge.
             Player.Current.SaveCurrentPlayer(false);
 
-            this.UpdateChalangeButtons();
+            this.UpdateChallengeButtons();
 
             ShowTutorialIfNeeded();
 
@@ -712,7 +712,7 @@ namespace GarvaNo
             }
             else
             {
-                UpdateChalangeButtons();
+                UpdateChallengeButtons();
             }
         }
 
@@ -787,7 +787,7 @@ namespace GarvaNo
             }
             else
             {
-                UpdateChalangeButtons();
+                UpdateChallengeButtons();
             }
         }
 
@@ -813,7 +813,7 @@ namespace GarvaNo
             }
             Player.Current.SaveCurrentPlayer(false);
 
-            UpdateChalangeButtons();
+            UpdateChallengeButtons();
 
             // This yields again so the new realm renders once before the loading panel is removed.
             yield return null;
@@ -955,7 +955,7 @@ namespace GarvaNo
                 }
 
                 Text itemText = transform.GetChild(1).GetComponent<Text>();
-                itemText.text = inventoryList[i].QuantityFormated;
+                itemText.text = inventoryList[i].QuantityFormatted;
 
                 SelectInventoryItemButton item = transform.gameObject.AddComponent<SelectInventoryItemButton>();
                 item.InventoryItem = inventoryList[i];
@@ -978,7 +978,7 @@ namespace GarvaNo
         /// Unlike the connection dialog, this one does not check whether a dialog already exists,
         /// so each call adds another copy. It is shown over a fully opaque black panel.
         /// </summary>
-        public static void ShowMaintenaceDialog(string title, string message)
+        public static void ShowMaintenanceDialog(string title, string message)
         {
             ShowBlackPanel(1f, true);
 
@@ -1825,7 +1825,7 @@ namespace GarvaNo
 
                 // The placement check runs right away, so the selection circle shows whether the
                 // starting spot is valid.
-                bool ok = GameObjectsDragDrop.CheckSelectedTowerBasePlacement();
+                GameObjectsDragDrop.CheckSelectedTowerBasePlacement();
 
                 GameObjectsDragDrop.AlignConfirmAndCancelWithSelectedTower();
             }
@@ -2863,7 +2863,7 @@ namespace GarvaNo
 
             if (forceUpdate)
             {
-                this.UpdateChalangeButtons();
+                this.UpdateChallengeButtons();
             }
 
             // The challenge reset is checked every 300 frames. When the reset interval has passed,
@@ -2881,7 +2881,7 @@ namespace GarvaNo
 
                     Player.Current.SaveCurrentPlayer(false);
 
-                    this.UpdateChalangeButtons();
+                    this.UpdateChallengeButtons();
                 }
             }
 
@@ -2959,7 +2959,7 @@ namespace GarvaNo
                     if (appVersion < AppConfig.Instance.MinAllowedAppVersion)
                     {
                         checkAppVersion = false;
-                        UI.ShowMaintenaceDialog("Upgrade required", "Please upgrade the game to the latest version to continue.");
+                        UI.ShowMaintenanceDialog("Upgrade required", "Please upgrade the game to the latest version to continue.");
 
                         if (Cache.Instance != null && Cache.PsaiManager != null)
                         {
@@ -2969,7 +2969,7 @@ namespace GarvaNo
                     else if (!String.IsNullOrEmpty(AppConfig.Instance.StopMessage.Trim()))
                     {
                         checkAppVersion = false;
-                        UI.ShowMaintenaceDialog("Maintenance", AppConfig.Instance.StopMessage.Trim());
+                        UI.ShowMaintenanceDialog("Maintenance", AppConfig.Instance.StopMessage.Trim());
 
                         if (Cache.Instance != null && Cache.PsaiManager != null)
                         {
@@ -3118,7 +3118,7 @@ namespace GarvaNo
 
         #endregion
 
-        public void UpdateChalangeButtons()
+        public void UpdateChallengeButtons()
         {
             InventoryItem costDefenseChal = Player.Current.CostOfNextDefenseChal;
             int costDefenseChalQty = (int)costDefenseChal.Quantity;
