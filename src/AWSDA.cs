@@ -1666,7 +1666,6 @@ namespace GarvaNo {
 				} else {
 					Debug1.Log(result.Response.Items.Count + " attacks loaded from AWS");
 
-					var consumedCapacity = result.Response.ConsumedCapacity;
 					var retVal = new Attack[result.Response.Items.Count];
 					int i = 0;
 					foreach (Dictionary<string, AttributeValue> itemDictionary in result.Response.Items) {
@@ -1754,10 +1753,10 @@ namespace GarvaNo {
 				}
 			}, DefaultAsyncOptions);
 		}
-		internal static void LoadPlayer(string ppk, FuncVoidException onSaveFailed, FuncVoidObject onLoaded)
+		internal static void LoadPlayer(string ppk, FuncVoidException onLoadFailed, FuncVoidObject onLoaded)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable) {
-				onSaveFailed(new NoInternetException());
+				onLoadFailed(new NoInternetException());
 				return;
 			}// If no internet connection, we return immediately
 
@@ -1773,7 +1772,7 @@ namespace GarvaNo {
 				var response = result.Response;
 				if (response == null) {
 					AWSUtils.DebugLogAWSError("LoadPlayer", result);
-					onSaveFailed(result.Exception);
+					onLoadFailed(result.Exception);
 				} else {
 					if (response.Item.Keys.Count == 0) {// The player was not found.
 						Debug1.Log("Player not found in AWS");
@@ -1884,10 +1883,10 @@ namespace GarvaNo {
 				}
 			}, DefaultAsyncOptions);
 		}
-		internal static void LoadRealm(ushort rpk, string rsk, FuncVoidException onSaveFailed, FuncVoidObject onLoaded)
+		internal static void LoadRealm(ushort rpk, string rsk, FuncVoidException onLoadFailed, FuncVoidObject onLoaded)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable) {
-				onSaveFailed(new NoInternetException());
+				onLoadFailed(new NoInternetException());
 				return;
 			}// If no internet connection, we return immediately
 
@@ -1904,7 +1903,7 @@ namespace GarvaNo {
 				var response = result.Response;
 				if (response == null) {
 					AWSUtils.DebugLogAWSError("LoadRealm", result);
-					onSaveFailed(result.Exception);
+					onLoadFailed(result.Exception);
 				} else {
 					if (response.Item.Keys.Count == 0) {// The realm was not found.
 						Debug1.Log("Realm not found in AWS");
@@ -1921,10 +1920,10 @@ namespace GarvaNo {
 			}, DefaultAsyncOptions);
 		}
 
-		internal static void FindRealmsToAttack(ushort rpk, int maxRealmsToGet, string attackerUniqueId, FuncVoidException onSaveFailed, FuncVoidObject onLoaded)
+		internal static void FindRealmsToAttack(ushort rpk, int maxRealmsToGet, string attackerUniqueId, FuncVoidException onLoadFailed, FuncVoidObject onLoaded)
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable) {
-				onSaveFailed(new NoInternetException());
+				onLoadFailed(new NoInternetException());
 				return;
 			}// If no internet connection, we return immediately
 
@@ -1951,9 +1950,8 @@ namespace GarvaNo {
 				bool canAttackOwnRealms = true;
 				if (result.Response == null) {
 					AWSUtils.DebugLogAWSError("LoadMatchingRealms", result);
-					onSaveFailed(result.Exception);
+					onLoadFailed(result.Exception);
 				} else {
-					var consumedCapacity = result.Response.ConsumedCapacity;
 					var retVal = new List<Realm>();
 					foreach (var itemDictionary in result.Response.Items) {
 						var realmRow = GetRealmRowFromItemDictionary(itemDictionary);

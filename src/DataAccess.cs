@@ -146,8 +146,8 @@ namespace GarvaNo {
                     SaveToLocalDiskAfterLoad = obj => {
 						var realm = obj as Realm;
 						if (realm != null) {
-                            var realmRow2 = RealmRow.GetRealmRowFromRealm(realm, playerUniqueId);
-							LocalDiskDA.SaveRealmToLocalDisk(realmRow2);
+                            var loadedRealmRow = RealmRow.GetRealmRowFromRealm(realm, playerUniqueId);
+							LocalDiskDA.SaveRealmToLocalDisk(loadedRealmRow);
 						}
 					}
                 };

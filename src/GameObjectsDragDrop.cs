@@ -113,7 +113,7 @@ namespace GarvaNo
             }
         }
 
-        public static Vector3 JumpToGrid(Vector3 groundPosition, float gridSize = 3)
+        public static Vector3 JumpToGrid(Vector3 groundPosition, float gridSize = Constants.REALM_GRID_CELL_SIZE)
         {
             //Align to grid
             float newX = (float)(Math.Round(groundPosition.x / gridSize) * gridSize);
@@ -179,7 +179,7 @@ namespace GarvaNo
             {
                 if (positionsAroundCenter == null)
                 {
-                    List<Vector2> p = new List<Vector2>();
+                    List<Vector2> positions = new List<Vector2>();
                     int ncols = Mathf.RoundToInt(Constants.REALM_RADIUS_AROUND_CENTER_FOR_AUTO_TOWER_PLACEMENT / Constants.REALM_GRID_CELL_SIZE);
                     for (int i = -ncols; i <= ncols; i++)
                     {
@@ -190,15 +190,15 @@ namespace GarvaNo
                             // 0), despite float error.
                             if (pos.magnitude <= (Constants.REALM_RADIUS_AROUND_CENTER_FOR_AUTO_TOWER_PLACEMENT + 0.01f))
                             {
-                                p.Add(pos);
+                                positions.Add(pos);
                             }
                         }
                     }
-                    p.Sort((pos1, pos2) => pos1.magnitude.CompareTo(pos2.magnitude));
-                    positionsAroundCenter = new Vector2[p.Count];
-                    for (int i = 0; i < p.Count; i++)
+                    positions.Sort((pos1, pos2) => pos1.magnitude.CompareTo(pos2.magnitude));
+                    positionsAroundCenter = new Vector2[positions.Count];
+                    for (int i = 0; i < positions.Count; i++)
                     {
-                        positionsAroundCenter[i] = p[i];
+                        positionsAroundCenter[i] = positions[i];
                     }
                 }
                 return positionsAroundCenter;

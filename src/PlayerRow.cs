@@ -146,36 +146,36 @@ namespace GarvaNo
                 int count = br.ReadInt32();
                 for (int ips = 0; ips < count; ips++)
                 {
-                    UInt16 unknownRealmLevel = br.ReadUInt16();
-                    UInt16 unknownRealmIndex = br.ReadUInt16();
+                    UInt16 realmLevel = br.ReadUInt16();
+                    UInt16 realmIndex = br.ReadUInt16();
                     UInt16 realmTemplateId = br.ReadUInt16();
-                    UInt16 unknownBuildingTypeId = br.ReadUInt16();
-                    UInt16 unknownBuildingLevel = br.ReadUInt16();
-                    DateTime unknownBuildingUtc = DateUtils.DoubleToDate(br.ReadDouble());
-                    Int32 unknownPlayerRealm_QuantityAvailableAtLastCollect = br.ReadInt32();
+                    UInt16 buildingTypeId = br.ReadUInt16();
+                    UInt16 buildingLevel = br.ReadUInt16();
+                    DateTime lastCollectUtc = DateUtils.DoubleToDate(br.ReadDouble());
+                    Int32 quantityAvailableAtLastCollect = br.ReadInt32();
                     string realmTemplateName = RealmTemplate.GetRealmTemplateName(realmTemplateId);
-                    BuildingType unknownBuildingType;
+                    BuildingType buildingType;
                     // A record whose template id has no name or whose building type id is not in
                     // BuildingTypeDict is dropped silently.
-                    if (realmTemplateName != null && BalanceParams.BuildingTypeDict.TryGetValue(unknownBuildingTypeId, out unknownBuildingType))
+                    if (realmTemplateName != null && BalanceParams.BuildingTypeDict.TryGetValue(buildingTypeId, out buildingType))
                     {
-                        Realm unknownRealm = new Realm
+                        Realm realm = new Realm
                         {
-                            RealmIndex = unknownRealmIndex,
+                            RealmIndex = realmIndex,
                             RealmTemplateName = realmTemplateName,
-                            Level = unknownRealmLevel,
+                            Level = realmLevel,
                             Building = new Building
                             {
-                                BuildingType = unknownBuildingType,
-                                Level = unknownBuildingLevel,
-                                LastCollectUtc = unknownBuildingUtc,
-                                QuantityAvailableAtLastCollect = unknownPlayerRealm_QuantityAvailableAtLastCollect,
+                                BuildingType = buildingType,
+                                Level = buildingLevel,
+                                LastCollectUtc = lastCollectUtc,
+                                QuantityAvailableAtLastCollect = quantityAvailableAtLastCollect,
                             },
                         };
-                        ans.Realms.Add(unknownRealm);
+                        ans.Realms.Add(realm);
                         // The building keeps a back reference to its realm, set after the realm
                         // exists.
-                        unknownRealm.Building.Realm = unknownRealm;
+                        realm.Building.Realm = realm;
                     }
                 }
                 if (br.BaseStream.Position != br.BaseStream.Length)

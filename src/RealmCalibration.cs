@@ -42,7 +42,7 @@ namespace GarvaNo
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (BinaryWriter binaryWritter = new BinaryWriter(memoryStream))
+                using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
                 {
                     DateTime start = NTP.DateTimeUtc;
                     foreach (MonsterType mt in CalibratesMonsterTypes)
@@ -76,8 +76,8 @@ namespace GarvaNo
 
                                 // Each entry is two bytes, level then count. Wave.Number is cast
                                 // to a byte without a check, so counts above 255 wrap.
-                                binaryWritter.Write((byte)wave.InternalLevel);
-                                binaryWritter.Write((byte)wave.Number);
+                                binaryWriter.Write((byte)wave.InternalLevel);
+                                binaryWriter.Write((byte)wave.Number);
                                 string msg = String.Format("For MGLevel={0} and Coverage={1} the corresponding wave is {2}", mgLevel, coverage, wave.Description);
                                 Debug1.Log(msg);
                                 sb.Append(msg);
@@ -250,8 +250,7 @@ namespace GarvaNo
         /// </summary>
         public static int GetAdditionalMonsterLevels(float x)
         {
-            int additionalMonsterLevels = Mathf.RoundToInt(AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsA * x * x * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsB * x * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsC * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsD);
-            return additionalMonsterLevels;
+            return Mathf.RoundToInt(AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsA * x * x * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsB * x * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsC * x + AppConfig.Instance.PlayerDefenseAdditionalMonsterLevelsD);
         }
 
         /// <summary>

@@ -26,14 +26,14 @@ namespace GarvaNo
         /// </summary>
         private static ushort[] ComputeBestTowerPositions(ushort[,] towerPosAreaCoverage)
         {
-            DateTime d = NTP.DateTimeUtc;
+            DateTime startTime = NTP.DateTimeUtc;
 
             ushort[,] usefulArea = FindUsefulArea(towerPosAreaCoverage);
             ushort[] bestResult = GetBestTowerPositions(usefulArea, RealmTemplate.BEST_POS_COUNT);
             ComputeStatistics(bestResult);
 
-            float e = (float)(NTP.DateTimeUtc - d).TotalMilliseconds;
-            Debug1.Log($"ComputeBestTowerPositions took {Mathf.RoundToInt(e)} milliseconds.");
+            float elapsedMs = (float)(NTP.DateTimeUtc - startTime).TotalMilliseconds;
+            Debug1.Log($"ComputeBestTowerPositions took {Mathf.RoundToInt(elapsedMs)} milliseconds.");
             return bestResult;
         }
 
@@ -46,23 +46,23 @@ namespace GarvaNo
         {
             const int Crucial = 7;
             const int Important = 15;
-            long c = 0;
-            long sum1 = 0;
-            long sum2 = 0;
-            long sum3 = 0;
+            long usefulCount = 0;
+            long usefulSum = 0;
+            long crucialSum = 0;
+            long importantSum = 0;
             for (int i = 0; i < result.Length; i++)
             {
                 // Result is sorted descending and zero-filled, so entries below the threshold sit
                 // only after the useful ones.
                 if (result[i] >= RealmTemplate.MIN_TOWER_POSITION_COVERAGE)
                 {
-                    c++;
-                    sum1 += result[i];
-                    if (i < Crucial) sum2 += result[i];
-                    if (i < Important) sum3 += result[i];
+                    usefulCount++;
+                    usefulSum += result[i];
+                    if (i < Crucial) crucialSum += result[i];
+                    if (i < Important) importantSum += result[i];
                 }
             }
-            Debug1.Log($"UsefulPlaces: {c} \nTotal Area Coverage Of Useful Places: {sum1} \nTotal Area Coverage For Crucial({Crucial}) Places: {sum2} \nTotal Area Coverage For Important({Important}) Places: {sum3} \nAvg Area Coverage Of Useful Places: {(c == 0 ? 0 : sum1 / c)} \nAvg Area Coverage For Crucial({Crucial}) Places: {sum2 / Crucial} \nAvg Area Coverage For Important({Important}) Places: {sum3 / Important}");
+            Debug1.Log($"UsefulPlaces: {usefulCount} \nTotal Area Coverage Of Useful Places: {usefulSum} \nTotal Area Coverage For Crucial({Crucial}) Places: {crucialSum} \nTotal Area Coverage For Important({Important}) Places: {importantSum} \nAvg Area Coverage Of Useful Places: {(usefulCount == 0 ? 0 : usefulSum / usefulCount)} \nAvg Area Coverage For Crucial({Crucial}) Places: {crucialSum / Crucial} \nAvg Area Coverage For Important({Important}) Places: {importantSum / Important}");
         }
 
         /// <summary>
@@ -272,8 +272,8 @@ namespace GarvaNo
 
                     // Grid size must match the save loop's step of 3 from Min to Max inclusive.
                     // Example: MinX 0, MaxX 30 gives 11 columns.
-                    int lenX = Mathf.RoundToInt((realmTemplate.MaxX - realmTemplate.MinX) / 3f) + 1;
-                    int lenZ = Mathf.RoundToInt((realmTemplate.MaxZ - realmTemplate.MinZ) / 3f) + 1;
+                    int lenX = Mathf.RoundToInt((realmTemplate.MaxX - realmTemplate.MinX) / Constants.REALM_GRID_CELL_SIZE) + 1;
+                    int lenZ = Mathf.RoundToInt((realmTemplate.MaxZ - realmTemplate.MinZ) / Constants.REALM_GRID_CELL_SIZE) + 1;
                     ushort[,] towerPosAreaCoverage = new ushort[lenX, lenZ];
                     // X is the outer loop and Z the inner one, the same order as in
                     // SaveTowerPosAreaCoverage.
@@ -409,8 +409,8 @@ namespace GarvaNo
             RealmTemplate realmTemplate = new RealmTemplate();
             BoxCollider realmCollider = realmTemplateRoot.GetComponent<BoxCollider>();
             Vector3 colliderWorldPos = realmCollider.transform.position + realmCollider.center;
-            Vector3 min = GameObjectsDragDrop.JumpToGrid(new Vector3(colliderWorldPos.x - (realmCollider.size.x / 2.0f), 0.0f, colliderWorldPos.z - (realmCollider.size.z / 2.0f)), 3f);
-            Vector3 max = GameObjectsDragDrop.JumpToGrid(new Vector3(colliderWorldPos.x + (realmCollider.size.x / 2.0f), 0.0f, colliderWorldPos.z + (realmCollider.size.z / 2.0f)), 3f);
+            Vector3 min = GameObjectsDragDrop.JumpToGrid(new Vector3(colliderWorldPos.x - (realmCollider.size.x / 2.0f), 0.0f, colliderWorldPos.z - (realmCollider.size.z / 2.0f)), Constants.REALM_GRID_CELL_SIZE);
+            Vector3 max = GameObjectsDragDrop.JumpToGrid(new Vector3(colliderWorldPos.x + (realmCollider.size.x / 2.0f), 0.0f, colliderWorldPos.z + (realmCollider.size.z / 2.0f)), Constants.REALM_GRID_CELL_SIZE);
 
             CameraPath cameraPath = realmTemplateRoot.GetComponent<CameraPath>();
 
@@ -435,21 +435,21 @@ namespace GarvaNo
         {
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (BinaryWriter binaryWritter = new BinaryWriter(memoryStream))
+                using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
                 {
                     RealmTemplate realmTemplateBasics = GetRealmTemplateBasics(realmTemplateRoot);
 
-                    binaryWritter.Write(realmTemplateBasics.MinX);
-                    binaryWritter.Write(realmTemplateBasics.MaxX);
-                    binaryWritter.Write(realmTemplateBasics.MinZ);
-                    binaryWritter.Write(realmTemplateBasics.MaxZ);
+                    binaryWriter.Write(realmTemplateBasics.MinX);
+                    binaryWriter.Write(realmTemplateBasics.MaxX);
+                    binaryWriter.Write(realmTemplateBasics.MinZ);
+                    binaryWriter.Write(realmTemplateBasics.MaxZ);
 
-                    binaryWritter.Write((UInt16)realmTemplateBasics.CameraPath.Length);
+                    binaryWriter.Write((UInt16)realmTemplateBasics.CameraPath.Length);
                     for (int i = 0; i < realmTemplateBasics.CameraPath.Length; i++)
                     {
-                        binaryWritter.Write(realmTemplateBasics.CameraPath[i].x);
-                        binaryWritter.Write(realmTemplateBasics.CameraPath[i].y);
-                        binaryWritter.Write(realmTemplateBasics.CameraPath[i].z);
+                        binaryWriter.Write(realmTemplateBasics.CameraPath[i].x);
+                        binaryWriter.Write(realmTemplateBasics.CameraPath[i].y);
+                        binaryWriter.Write(realmTemplateBasics.CameraPath[i].z);
                     }
 
                     GameObject pathRoot = null;
@@ -464,17 +464,17 @@ namespace GarvaNo
 
                     // The coverage grid is written before the paths, because the loader expects it
                     // there.
-                    SaveTowerPosAreaCoverage(binaryWritter, realmTemplateRoot, pathRoot, realmTemplateBasics);
+                    SaveTowerPosAreaCoverage(binaryWriter, realmTemplateRoot, pathRoot, realmTemplateBasics);
 
-                    binaryWritter.Write(pathRoot.transform.childCount);
+                    binaryWriter.Write(pathRoot.transform.childCount);
                     for (int i = 0; i < pathRoot.transform.childCount; i++)
                     {
                         GameObject pathGo = pathRoot.transform.GetChild(i).gameObject;
-                        binaryWritter.Write(pathGo.transform.childCount);
+                        binaryWriter.Write(pathGo.transform.childCount);
                         for (int j = 0; j < pathGo.transform.childCount; j++)
                         {
-                            binaryWritter.Write(pathGo.transform.GetChild(j).transform.position.x);
-                            binaryWritter.Write(pathGo.transform.GetChild(j).transform.position.z);
+                            binaryWriter.Write(pathGo.transform.GetChild(j).transform.position.x);
+                            binaryWriter.Write(pathGo.transform.GetChild(j).transform.position.z);
                         }
                     }
 
@@ -487,7 +487,7 @@ namespace GarvaNo
                             && realmTemplateRoot.transform.GetChild(i).gameObject.name != "BigRoadColliders"
                             && realmTemplateRoot.transform.GetChild(i).gameObject.name != "AreasWithNoTowers")
                         {
-                            SaveObjects(binaryWritter, realmTemplateRoot.transform.GetChild(i).gameObject);
+                            SaveObjects(binaryWriter, realmTemplateRoot.transform.GetChild(i).gameObject);
                         }
                     }
                 }
@@ -503,24 +503,24 @@ namespace GarvaNo
         /// occupancy test. They are reactivated afterwards because the distance counting uses their
         /// children's positions.
         /// </summary>
-        private static void SaveTowerPosAreaCoverage(BinaryWriter binaryWritter, GameObject realmTemplate, GameObject pathsRoot, RealmTemplate realmTemplateBasics)
+        private static void SaveTowerPosAreaCoverage(BinaryWriter binaryWriter, GameObject realmTemplateRoot, GameObject pathsRoot, RealmTemplate realmTemplateBasics)
         {
-            GameObject smallRoadColliders = GameObjectUtils.GetChildByName(realmTemplate, "SmallRoadColliders");
-            GameObject bigRoadColliders = GameObjectUtils.GetChildByName(realmTemplate, "BigRoadColliders");
+            GameObject smallRoadColliders = GameObjectUtils.GetChildByName(realmTemplateRoot, "SmallRoadColliders");
+            GameObject bigRoadColliders = GameObjectUtils.GetChildByName(realmTemplateRoot, "BigRoadColliders");
             GameObject towerBasesRoot = GameObject.Find("TowerBasesRoot");
             smallRoadColliders.SetActive(false);
             bigRoadColliders.SetActive(false);
-            var allOtherColliders = new List<Collider>(realmTemplate.GetComponentsInChildren<Collider>());
-            allOtherColliders.Remove(realmTemplate.GetComponent<BoxCollider>());
+            var allOtherColliders = new List<Collider>(realmTemplateRoot.GetComponentsInChildren<Collider>());
+            allOtherColliders.Remove(realmTemplateRoot.GetComponent<BoxCollider>());
             smallRoadColliders.SetActive(true);
             bigRoadColliders.SetActive(true);
 
-            for (float x = realmTemplateBasics.MinX; x <= realmTemplateBasics.MaxX + 0.01f; x += 3f)
+            for (float x = realmTemplateBasics.MinX; x <= realmTemplateBasics.MaxX + 0.01f; x += Constants.REALM_GRID_CELL_SIZE)
             {
-                for (float z = realmTemplateBasics.MinZ; z <= realmTemplateBasics.MaxZ + 0.01f; z += 3f)
+                for (float z = realmTemplateBasics.MinZ; z <= realmTemplateBasics.MaxZ + 0.01f; z += Constants.REALM_GRID_CELL_SIZE)
                 {
                     ushort result = GetTowerPointCoverageArea(x, z, smallRoadColliders, towerBasesRoot, allOtherColliders);
-                    binaryWritter.Write(result);
+                    binaryWriter.Write(result);
                 }
             }
         }
@@ -604,12 +604,12 @@ namespace GarvaNo
             return coverageArea;
         }
 
-        private static void SaveObjects(BinaryWriter binaryWritter, GameObject root)
+        private static void SaveObjects(BinaryWriter binaryWriter, GameObject root)
         {
-            binaryWritter.Write(root.transform.childCount);
+            binaryWriter.Write(root.transform.childCount);
             for (int i = 0; i < root.transform.childCount; i++)
             {
-                SaveObject(binaryWritter, root.transform.GetChild(i).gameObject);
+                SaveObject(binaryWriter, root.transform.GetChild(i).gameObject);
             }
         }
 
@@ -617,29 +617,29 @@ namespace GarvaNo
         /// Strips Unity's " (n)" clone suffix so duplicates map to their prefab name. An unknown
         /// name throws and aborts the whole save.
         /// </summary>
-        private static void SaveObject(BinaryWriter binaryWritter, GameObject gameObject)
+        private static void SaveObject(BinaryWriter binaryWriter, GameObject gameObject)
         {
             string name = gameObject.name.Trim();
-            int lastIndex = name.IndexOf("(");
-            if (lastIndex != -1)
+            int parenIndex = name.IndexOf("(");
+            if (parenIndex != -1)
             {
-                name = name.Substring(0, lastIndex).Trim();
+                name = name.Substring(0, parenIndex).Trim();
             }
 
             ResourceInfo resInfo;
             if (RealmResources.ResourcesByName.TryGetValue(name, out resInfo))
             {
-                binaryWritter.Write(resInfo.Id);
-                binaryWritter.Write(gameObject.transform.position.x);
-                binaryWritter.Write(gameObject.transform.position.y);
-                binaryWritter.Write(gameObject.transform.position.z);
-                binaryWritter.Write(gameObject.transform.localScale.x);
-                binaryWritter.Write(gameObject.transform.localScale.y);
-                binaryWritter.Write(gameObject.transform.localScale.z);
+                binaryWriter.Write(resInfo.Id);
+                binaryWriter.Write(gameObject.transform.position.x);
+                binaryWriter.Write(gameObject.transform.position.y);
+                binaryWriter.Write(gameObject.transform.position.z);
+                binaryWriter.Write(gameObject.transform.localScale.x);
+                binaryWriter.Write(gameObject.transform.localScale.y);
+                binaryWriter.Write(gameObject.transform.localScale.z);
                 var rotationEuler = gameObject.transform.rotation.eulerAngles;
-                binaryWritter.Write(rotationEuler.x);
-                binaryWritter.Write(rotationEuler.y);
-                binaryWritter.Write(rotationEuler.z);
+                binaryWriter.Write(rotationEuler.x);
+                binaryWriter.Write(rotationEuler.y);
+                binaryWriter.Write(rotationEuler.z);
             }
             else throw new Exception("Not saved OK! Resource not found for " + gameObject.name);
         }

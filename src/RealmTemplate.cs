@@ -118,7 +118,7 @@ namespace GarvaNo
             if (mainBuildingPlaceHolder != null)
             {
                 mainBuildingPlaceHolder.name = "MainBuildingPlaceHolder";
-                GameObject buildingGo = (GameObject)UnityEngine.Object.Instantiate(buildingToAdd.BuildingType.Resource);
+                GameObject buildingGo = UnityEngine.Object.Instantiate(buildingToAdd.BuildingType.Resource);
                 buildingGo.transform.parent = mainBuildingPlaceHolder.transform;
                 buildingGo.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                 buildingGo.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -144,12 +144,12 @@ namespace GarvaNo
             GameObjectUtils.CleanChildren(Cache.TowersPlacesRoot, true);
             // The 0.01 slack absorbs float drift from repeated += 3 so the last row is still
             // visited.
-            for (float x = MinX; x <= MaxX + 0.01f; x += 3f)
+            for (float x = MinX; x <= MaxX + 0.01f; x += Constants.REALM_GRID_CELL_SIZE)
             {
-                for (float z = MinZ; z <= MaxZ + 0.01f; z += 3f)
+                for (float z = MinZ; z <= MaxZ + 0.01f; z += Constants.REALM_GRID_CELL_SIZE)
                 {
-                    int indX = (int)Mathf.Round((x - MinX) / 3f);
-                    int indZ = (int)Mathf.Round((z - MinZ) / 3f);
+                    int indX = (int)Mathf.Round((x - MinX) / Constants.REALM_GRID_CELL_SIZE);
+                    int indZ = (int)Mathf.Round((z - MinZ) / Constants.REALM_GRID_CELL_SIZE);
                     ushort coverageArea = TowerPosAreaCoverage[indX, indZ];
                     if (coverageArea >= RealmTemplate.MIN_TOWER_POSITION_COVERAGE)
                     {
@@ -170,8 +170,8 @@ namespace GarvaNo
             // Positions outside the bounds give 0 instead of an index error. The 0.01 tolerance
             // matches the grid loops.
             if (posX > MaxX + 0.01f || posZ > MaxZ + 0.01f || posX < MinX - 0.01f || posZ < MinZ - 0.01f) return 0;
-            int indX = (int)Mathf.Round((posX - MinX) / 3f);
-            int indZ = (int)Mathf.Round((posZ - MinZ) / 3f);
+            int indX = (int)Mathf.Round((posX - MinX) / Constants.REALM_GRID_CELL_SIZE);
+            int indZ = (int)Mathf.Round((posZ - MinZ) / Constants.REALM_GRID_CELL_SIZE);
             return TowerPosAreaCoverage[indX, indZ];
         }
 
