@@ -166,14 +166,14 @@ namespace GarvaNo
 				// 2. n = 10 gives 36. Mathf.RoundToInt rounds exact halves to the even integer.
 				// The n * n product is int arithmetic, so a very large index can overflow before
 				// the float multiply.
-				int r = Mathf.RoundToInt(Instance.ChalCostInCrystalsA * (n * n) + Instance.ChalCostInCrystalsB * n + Instance.ChalCostInCrystalsC);
+				int cost = Mathf.RoundToInt(Instance.ChalCostInCrystalsA * (n * n) + Instance.ChalCostInCrystalsB * n + Instance.ChalCostInCrystalsC);
 				// The cap applies only after rounding. With the values below, n = 100 gives 3501,
 				// which is capped to 3500, so every challenge from index 105 on costs 3500.
-				if (r > Instance.MaxChalCostInCrystals)
+				if (cost > Instance.MaxChalCostInCrystals)
 				{
-					r = Instance.MaxChalCostInCrystals;
+					cost = Instance.MaxChalCostInCrystals;
 				}
-				return r;
+				return cost;
 			});
 			
 			// Version(1, 1) leaves Build and Revision undefined (-1). A comparison with a

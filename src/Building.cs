@@ -61,7 +61,7 @@ namespace GarvaNo
 
                 if (this.BuildingType == BalanceParams.BuildingTypeBlueCrystalMine || this.BuildingType == BalanceParams.BuildingTypeGreenCrystalMine || this.BuildingType == BalanceParams.BuildingTypeRedCrystalMine)
                 {
-                    return string.Format("You found a <color=lightblue>{0}</color>.\nThe wild monsters are attacking.\nDefend against <color=lightblue><MONSTERS></color> to make this realm yours.\nThe mine with produce <color=lightblue>{1} per hour</color>.", (this as Building).Description, (this as Building).RewardPerHour);
+                    return string.Format("You found a <color=lightblue>{0}</color>.\nThe wild monsters are attacking.\nDefend against <color=lightblue><MONSTERS></color> to make this realm yours.\nThe mine with produce <color=lightblue>{1} per hour</color>.", this.Description, this.RewardPerHour);
                 }
 
 
@@ -89,7 +89,7 @@ namespace GarvaNo
 
             if (BuildingType == BalanceParams.BuildingTypeBlueCrystalMine || BuildingType == BalanceParams.BuildingTypeGreenCrystalMine || BuildingType == BalanceParams.BuildingTypeRedCrystalMine)
             {
-                return string.Format("You defeated the monsters and got a\n<color=lightblue>{0}</color>\nThe mine with produce <color=lightblue>{1} per hour</color>. Collect them from Realms menu.", (this as Building).Description, (this as Building).RewardPerHour);
+                return string.Format("You defeated the monsters and got a\n<color=lightblue>{0}</color>\nThe mine with produce <color=lightblue>{1} per hour</color>. Collect them from Realms menu.", this.Description, this.RewardPerHour);
             }
 
             Debug1.Log("Error - Missing WinDescription for " + BuildingType);
@@ -187,13 +187,13 @@ namespace GarvaNo
             }
 
             // generated since last attack                    
-            float numHours2 = Mathf.Min(AppConfig.Instance.MineMaxProductionHours, (float)(NTP.DateTimeUtc - lastCollect).TotalHours);
-            int amountGenerated2 = (int)Mathf.Floor(rewardPerHour.Quantity * numHours2);
+            float numHoursUntilNow = Mathf.Min(AppConfig.Instance.MineMaxProductionHours, (float)(NTP.DateTimeUtc - lastCollect).TotalHours);
+            int amountGeneratedUntilNow = (int)Mathf.Floor(rewardPerHour.Quantity * numHoursUntilNow);
             // limit with available amount
-            amountGenerated2 = Mathf.Clamp(amountGenerated2, 0, localQuantityAvailableAtLastCollect);
+            amountGeneratedUntilNow = Mathf.Clamp(amountGeneratedUntilNow, 0, localQuantityAvailableAtLastCollect);
             // limit with max storage
-            amountGenerated2 = Mathf.Clamp(amountGenerated2, 0, (int)(maxStorage - toCollectNow.Quantity));
-            toCollectNow.Quantity += amountGenerated2;
+            amountGeneratedUntilNow = Mathf.Clamp(amountGeneratedUntilNow, 0, (int)(maxStorage - toCollectNow.Quantity));
+            toCollectNow.Quantity += amountGeneratedUntilNow;
         }
 
         /// <summary>

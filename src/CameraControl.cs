@@ -33,7 +33,7 @@ namespace GarvaNo
         /// Starts true so the first bounds check runs; it is cleared only once a check finds all
         /// edges inside, so later frames skip the three raycasts.
         /// </summary>
-        private bool cameraMightBeOutsideBonds = true;
+        private bool cameraMightBeOutsideBounds = true;
 
         /// <summary>
         /// How long a pan toward an edge stays blocked after that edge was crossed, so the drag
@@ -99,7 +99,7 @@ namespace GarvaNo
 
             mainCamera.transform.position += new Vector3(xx, 0, zz);
             // Any move may cross an edge, so the flag is set again before the bounds check.
-            cameraMightBeOutsideBonds = true;
+            cameraMightBeOutsideBounds = true;
             this.KeepCameraInBounds();
             if (OnViewChanged != null)
             {
@@ -141,7 +141,7 @@ namespace GarvaNo
             if (x != 0f || z != 0f)
             {
                 mainCamera.transform.position += new Vector3(x, 0, z);
-                cameraMightBeOutsideBonds = true;
+                cameraMightBeOutsideBounds = true;
                 this.KeepCameraInBounds();
                 if (OnViewChanged != null)
                 {
@@ -179,7 +179,7 @@ namespace GarvaNo
 
                     
                 }
-                cameraMightBeOutsideBonds = true;
+                cameraMightBeOutsideBounds = true;
                 this.KeepCameraInBounds();
                 if (OnViewChanged != null)
                 {
@@ -244,7 +244,7 @@ namespace GarvaNo
 
         private void KeepCameraInBounds()
         {
-            if(cameraMightBeOutsideBonds)
+            if(cameraMightBeOutsideBounds)
             {
                 RealmTemplate currentRealmTemplate = CurrentRealmTemplate;
                 if (currentRealmTemplate != null)
@@ -308,7 +308,7 @@ namespace GarvaNo
                         }
                         else
                         {
-                            cameraMightBeOutsideBonds = false;
+                            cameraMightBeOutsideBounds = false;
                         }
                     }
                 }

@@ -119,11 +119,11 @@ namespace GarvaNo
         {
             // Scales the bar inversely with the camera field of view; at a field of view of 37 the
             // scale is 1.
-            float distanceToHbCoeficient = 37f / Cache.MainCamera.fieldOfView;
+            float distanceToHbCoefficient = 37f / Cache.MainCamera.fieldOfView;
 
             // anchored position is relative to left bottom corner
-            Vector2 anchoredStartPos = new Vector2(hbMiddle.x - distanceToHbCoeficient * hbWidth / 2,
-                hbMiddle.y - distanceToHbCoeficient * hbHeight / 2);
+            Vector2 anchoredStartPos = new Vector2(hbMiddle.x - distanceToHbCoefficient * hbWidth / 2,
+                hbMiddle.y - distanceToHbCoefficient * hbHeight / 2);
             // Values are assigned only when they change, which avoids needless layout updates.
             if (this.redRT.anchoredPosition != anchoredStartPos)
             {
@@ -135,7 +135,7 @@ namespace GarvaNo
             }
 
             // empty bar
-            Vector2 sizeDelta = new Vector2(hbWidth * distanceToHbCoeficient, hbHeight * distanceToHbCoeficient);
+            Vector2 sizeDelta = new Vector2(hbWidth * distanceToHbCoefficient, hbHeight * distanceToHbCoefficient);
             if (this.redRT.sizeDelta != sizeDelta)
             {
                 this.redRT.sizeDelta = sizeDelta;
@@ -143,7 +143,7 @@ namespace GarvaNo
 
             // healthPercent is a fraction from 0 to 1, and the green width shrinks from the left
             // edge.
-            Vector2 sizeDeltaHealth = new Vector2(healthPercent * hbWidth * distanceToHbCoeficient, hbHeight * distanceToHbCoeficient);
+            Vector2 sizeDeltaHealth = new Vector2(healthPercent * hbWidth * distanceToHbCoefficient, hbHeight * distanceToHbCoefficient);
             if (this.greenRT.sizeDelta != sizeDeltaHealth)
             {
                 this.greenRT.sizeDelta = sizeDeltaHealth;

@@ -42,9 +42,9 @@ namespace GarvaNo
 
         private void Start()
         {
-            GameObject g = new GameObject("_Manager0");
-            g.AddComponent<AWSLoadManager>();
-            g.AddComponent<AWSSaveManager>();
+            GameObject managerGO = new GameObject("_Manager0");
+            managerGO.AddComponent<AWSLoadManager>();
+            managerGO.AddComponent<AWSSaveManager>();
             AWSInit.InitIfNeeded();
 
             // Everything that needs AppConfig runs inside this callback, because the config is

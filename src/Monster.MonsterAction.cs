@@ -156,7 +156,7 @@ namespace GarvaNo
             {
                 // 100000 or more is treated as invulnerability here and in the shield visuals, so
                 // the threshold must stay in step with MonsterEffectIncreaseResistance.
-                if (ResistanceAbsoluteGain >= 100000f)
+                if (ResistanceAbsoluteGain >= Constants.INVULNERABLE_RESISTANCE)
                 {
                     return "Invulnerable";
                 }
@@ -168,7 +168,7 @@ namespace GarvaNo
         {
             get
             {
-                if (ResistanceAbsoluteGain >= 100000f)
+                if (ResistanceAbsoluteGain >= Constants.INVULNERABLE_RESISTANCE)
                 {
                     return "Become temporary Invulnerable";
                 }
@@ -202,7 +202,7 @@ namespace GarvaNo
         {
             get
             {
-                if (ResistanceAbsoluteGain >= 100000f)
+                if (ResistanceAbsoluteGain >= Constants.INVULNERABLE_RESISTANCE)
                 {
                     return "Area Invulnerable";
                 }
@@ -214,7 +214,7 @@ namespace GarvaNo
         {
             get
             {
-                if (ResistanceAbsoluteGain >= 100000f)
+                if (ResistanceAbsoluteGain >= Constants.INVULNERABLE_RESISTANCE)
                 {
                     return "Make all monsters in the Area temporary Invulnerable";
                 }

@@ -65,7 +65,7 @@ namespace GarvaNo
             // the effect is active.
             monster.AdditionalResistance += ResistanceAbsoluteGain;
 
-            if (ResistanceAbsoluteGain >= 100000f)
+            if (ResistanceAbsoluteGain >= Constants.INVULNERABLE_RESISTANCE)
             {
                 shield = GameObject.Instantiate(ResCache.InvulnerableResource) as GameObject;
             }

@@ -57,8 +57,7 @@ namespace GarvaNo
 
     public float GetMonsterPower(int level)
     {
-      var power = DefaultMaxHP(level) * DefaultSpeed(level);
-      return power;
+      return DefaultMaxHP(level) * DefaultSpeed(level);
     }
 
     public float MonsterPowerWhenMany { get { return GetMonsterPowerWhenMany(1); } }
@@ -66,8 +65,7 @@ namespace GarvaNo
     public float GetMonsterPowerWhenMany(int level)
     {
       // Scales by spawn rate, so a zero DefaultSecsAfterMonsterSpawn gives infinity.
-      var power = DefaultMaxHP(level) * DefaultSpeed(level) / DefaultSecsAfterMonsterSpawn;
-      return power;
+      return DefaultMaxHP(level) * DefaultSpeed(level) / DefaultSecsAfterMonsterSpawn;
     }
 
     public float LivesItCouldTake
@@ -95,12 +93,12 @@ namespace GarvaNo
       get
       {
         float frac = MonsterPower / 250f;
-        int integer = (int)Math.Floor(frac);
-        var remainingFrac = frac - integer;
+        int wholeCrystals = (int)Math.Floor(frac);
+        var remainingFrac = frac - wholeCrystals;
         // Uses UnityEngine.Random, so repeated reads can differ.
         var rand = UnityEngine.Random.Range(0f, 1f);
-        if (rand < remainingFrac) return integer + 1;
-        return integer;
+        if (rand < remainingFrac) return wholeCrystals + 1;
+        return wholeCrystals;
       }
     }
 

@@ -35,14 +35,14 @@ public class PsaiManager : MonoBehaviour {
         if (!stopped && Time.time - lastUpdateTime > 0.1) {
             lastUpdateTime = Time.time;
 
-            PsaiCore m_psaiCoreInstance = PsaiCore.Instance;
-            if (m_psaiCoreInstance != null) {
+            PsaiCore psaiCore = PsaiCore.Instance;
+            if (psaiCore != null) {
                 // Init PSAI music system
                 if (!psaiCoreInitialised) {
-                    m_psaiCoreInstance.SetVolume(0.5f);
+                    psaiCore.SetVolume(0.5f);
                     psaiCoreInitialised = true;
-                    m_psaiCoreInstance.TriggerMusicTheme(THEME_PEACE_ID, 1.0f);
-					m_psaiCoreInstance.HoldCurrentIntensity(true);
+                    psaiCore.TriggerMusicTheme(THEME_PEACE_ID, 1.0f);
+					psaiCore.HoldCurrentIntensity(true);
                 }
             
                 if (Cache.GameRealmEngine.PeaceTime) {
@@ -52,18 +52,18 @@ public class PsaiManager : MonoBehaviour {
                     if (isPlayingActionMusic) {
                         battleIntensity = 0f;
                         isPlayingActionMusic = false;
-                        m_psaiCoreInstance.StopMusic(true, 1f);
+                        psaiCore.StopMusic(true, 1f);
                     }
 
-                    m_psaiCoreInstance.TriggerMusicTheme(THEME_PEACE_ID, 1.0f);
+                    psaiCore.TriggerMusicTheme(THEME_PEACE_ID, 1.0f);
                 }
                 else {
                     isPlayingActionMusic = true;
                     if (shouldTriggerShock) {
                         // Peace theme is triggered at intensity 0 before the shock cue, then the
                         // flag is cleared so the shock plays once per request.
-                        m_psaiCoreInstance.TriggerMusicTheme(THEME_PEACE_ID, 0f);
-                        m_psaiCoreInstance.TriggerMusicTheme(THEME_SHOCK_ID, 1.0f);
+                        psaiCore.TriggerMusicTheme(THEME_PEACE_ID, 0f);
+                        psaiCore.TriggerMusicTheme(THEME_SHOCK_ID, 1.0f);
                         shouldTriggerShock = false;
                     }
                     else {
@@ -87,7 +87,7 @@ public class PsaiManager : MonoBehaviour {
                             battleIntensity = Mathf.Clamp(battleIntensity, 0.1f, 1f);
                         }
 
-                        m_psaiCoreInstance.TriggerMusicTheme(THEME_ACTION_ID, battleIntensity);
+                        psaiCore.TriggerMusicTheme(THEME_ACTION_ID, battleIntensity);
                     }
                 }
             }
@@ -96,9 +96,9 @@ public class PsaiManager : MonoBehaviour {
 
     public void Stop() {
         stopped = true;
-        PsaiCore m_psaiCoreInstance = PsaiCore.Instance;
-        if (m_psaiCoreInstance != null) {
-            m_psaiCoreInstance.StopMusic(true, 1f);
+        PsaiCore psaiCore = PsaiCore.Instance;
+        if (psaiCore != null) {
+            psaiCore.StopMusic(true, 1f);
         }
     }
 }

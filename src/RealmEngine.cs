@@ -451,8 +451,8 @@ namespace GarvaNo
 
             for (int i = 0; i < this.towers.Count; i++)
             {
-                Vector3 buffTowerPosition3D = this.towers[i].transform.position;
-                Vector2 towerPosition = new Vector2(buffTowerPosition3D.x, buffTowerPosition3D.z);
+                Vector3 towerPosition3D = this.towers[i].transform.position;
+                Vector2 towerPosition = new Vector2(towerPosition3D.x, towerPosition3D.z);
 
                 totalCoverage += realm.GetPositionAreaCoverage(towerPosition.x, towerPosition.y);
             }

@@ -36,8 +36,8 @@ namespace GarvaNo
             int count = 1000;
             for (int i = 0; i < count; i++)
             {
-                string encripted = CryptoUtils.Encrypt("Mama are mere. Ana are mere.", "password password");
-                string decription = CryptoUtils.Decrypt(encripted, "password password");
+                string encrypted = CryptoUtils.Encrypt("Mama are mere. Ana are mere.", "password password");
+                string decrypted = CryptoUtils.Decrypt(encrypted, "password password");
             }
 
             var timeSpan = NTP.DateTimeUtc - dateTimeStart;
@@ -133,7 +133,7 @@ namespace GarvaNo
         /// With 2000 experience from the start, compares the level with the experience inside that
         /// level and the experience still needed.
         /// </summary>
-        static void TestMosterLevelAndExp()
+        static void TestMonsterLevelAndExp()
         {
             uint expFromStart = 2000;
             ushort level = MonsterType.GetMonsterLevel(expFromStart);

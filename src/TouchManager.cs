@@ -200,14 +200,14 @@ namespace GarvaNo
                         && UI.Instance.FlowState == FlowStateEnum.InRealmDefMode)
                     {
                         // make the groundPosOfTouch not to be relative to the height of the tower
-                        var groundPositionTouch = UI.SelectedTowerBase.transform.position;
-                        groundPositionTouch.y = 0;
+                        var towerGroundPosition = UI.SelectedTowerBase.transform.position;
+                        towerGroundPosition.y = 0;
 
                         var touchInGroundPosition = CameraControl.GetScreenToGroundPosition(touchI.position);
 
                         if (touchInGroundPosition != null)
                         {
-                            var distance = Vector3.Distance(groundPositionTouch, touchInGroundPosition.Value);
+                            var distance = Vector3.Distance(towerGroundPosition, touchInGroundPosition.Value);
                             if (distance <= MAX_DISTANCE_TO_CONSIDER_SELECTED_TOWER_DRAG)
                             {
                                 mightBeDrag = true;

@@ -7,7 +7,7 @@ namespace GarvaNo
         public static ushort AddOneCircular(ushort u)
         {
             // 65535 wraps to 0, so repeated calls cycle through every ushort value.
-            if (u < (ushort)65535)
+            if (u < ushort.MaxValue)
             {
                 return (ushort)(u + 1);
             }
