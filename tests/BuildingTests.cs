@@ -4,7 +4,7 @@ using Xunit;
 namespace GarvaNo.Tests
 {
     /// <summary>
-    /// Job 14: a crystal mine produces per hour from its stock, attacks plunder it, the owner collects.
+    /// A crystal mine produces per hour from its stock, attacks plunder it, the owner collects.
     /// </summary>
     public class BuildingTests
     {

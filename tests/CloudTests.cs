@@ -13,7 +13,7 @@ using Xunit;
 namespace GarvaNo.Tests
 {
     /// <summary>
-    /// The cloud jobs (2 to 9 of JOBS.md) against the local DynamoDB, with frames run through the
+    /// The game's cloud reads and writes against the local DynamoDB, with frames run through the
     /// engine stand-in, and the game's clock against the local NTP server.
     /// </summary>
     public class CloudTests : IDisposable

@@ -5,7 +5,7 @@ using Xunit;
 namespace GarvaNo.Tests
 {
     /// <summary>
-    /// Job 15: the player's inventory, rewards and rare items, and the crystals that challenges cost.
+    /// The player's inventory, rewards and rare items, and the crystals that challenges cost.
     /// </summary>
     public class InventoryTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace GarvaNo.Tests
 {
     /// <summary>
-    /// Job 17: player level, monster experience and level, score, tutorial flags.
+    /// Player level, monster experience and level, score, tutorial flags.
     /// </summary>
     public class LevelTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GarvaNo.Tests
 {
-    /// <summary>Job 1: the start, from the loading scene's LoadMainScene until Main is loaded.</summary>
+    /// <summary>The start, from the loading scene's LoadMainScene until Main is loaded.</summary>
     public class StartTests : IDisposable
     {
         readonly List<string> log = new List<string>();

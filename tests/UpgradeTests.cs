@@ -4,7 +4,7 @@ using Xunit;
 namespace GarvaNo.Tests
 {
     /// <summary>
-    /// Job 16: the upgrades on the towers screen, their cost, and buying them.
+    /// The upgrades on the towers screen, their cost, and buying them.
     /// </summary>
     public class UpgradeTests
     {
